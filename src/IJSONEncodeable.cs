@@ -1,0 +1,7 @@
+/// <summary>
+/// Implemented by types that can write themselves as JSON text.
+/// </summary>
+public interface IJSONEncodeable
+{
+	string ToJSON();
+}

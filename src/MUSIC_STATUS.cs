@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Stop is first, so a new status defaults to stopped.
+/// </summary>
+enum MUSIC_STATUS { Stop, Play, Pause}

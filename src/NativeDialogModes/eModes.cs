@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace NativeDialogModes
+{
+	/// <summary>
+	/// WEBVIEW_DIALOG_MODE is the default mode.
+	/// </summary>
+	public enum eModes { WEBVIEW_DIALOG_MODE, FAST_APP_SWITCH_SHARE_DIALOG }
+}

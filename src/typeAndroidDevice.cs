@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// PHONE is the default value.
+/// </summary>
+public enum typeAndroidDevice {PHONE, TABLET}
