@@ -9,7 +9,7 @@ public struct AvatarMCRessources
 	public MEAvatarSex m_sex;
 	public Texture m_texture;
 
-	public AvatarMCRessources(MEAvatarParts a_part, MEAvatarSex a_sex = MEAvatarSex.SEX_MALE, Texture a_tex = null)
+	public AvatarMCRessources(MEAvatarParts a_part, MEAvatarSex a_sex = MEAvatarSex.MEAVAT_MAN, Texture a_tex = null)
 	{
 		m_part = a_part;
 		m_sex = a_sex;

@@ -48,9 +48,3 @@ public enum MEFacebookReadPermissions { email, user_birthday, user_photos, user_
 public enum MEFacebookWritePermissions { publish_stream, publish_actions }
 
 public enum Questions_Sended_t { WAITING, VALIDATE, REFUSED}
-
-/// <summary>
-/// NONE is the default, meaning no load has been asked for yet.
-/// </summary>
-public enum STATE_LEADERBOARD { NONE, WAIT_LOAD, LOADED }
-public enum STATE_CURRENT_LEADERBOARD { LEADERBOARD_REGION, LEADERBOARD_FRIENDS, LEADERBOARD_GLOBAL }

@@ -4,6 +4,7 @@ public class InAppMoneyWinLoader : MonoBehaviour
 {
     void Start()
     {
+        loadPaymentMoneyData();
     }
     // Update is called once per frame
     void Update()

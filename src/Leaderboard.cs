@@ -36,8 +36,7 @@ public class Leaderboard : MonoBehaviour
 	protected List<string>									m_region_names;
 	
 	/// <summary>
-	/// Shared by all three loaders. The friends request reads it later, when its callback runs, so
-	/// it sends whichever limit was stored last.
+	/// Shared by all three loaders.
 	/// </summary>
 	protected int											m_limit									= 20;
 	protected SortedList<int, LeaderBoardPlayer>				m_leaderboard_friends					= new SortedList<int, LeaderBoardPlayer>();
@@ -94,7 +93,7 @@ public class Leaderboard : MonoBehaviour
 		}
 		
 		// The list is never cleared, so every new region request adds more rows to it. The drawing
-		// code reads it by position, three rows per region name.
+		// code reads it by position, three rows per region.
 		if (m_leaderboard_region == null)
 			m_leaderboard_region = new List<LeaderBoardPlayer>();
 		
@@ -120,10 +119,7 @@ public class Leaderboard : MonoBehaviour
 					MEConsole.Log("playerDatas not enough " + playerDatas.Length, true) ;
 					continue ;
 				}
-				// An id of 0 marks an empty slot and is left out. This shifts every later row in
-				// the position-based layout.
-				if (int.Parse(playerDatas[0]) == 0)
-					continue ;
+				// An id of 0 marks an empty slot; it keeps its row so that each region has three.
 				LeaderBoardPlayer	newPlayer							= new LeaderBoardPlayer();
 				
 				newPlayer.m_id											= int.Parse(playerDatas[0]);
@@ -159,10 +155,6 @@ public class Leaderboard : MonoBehaviour
 
 
 
-	/// <summary>
-	/// This only marks the board as waiting. The request itself goes out when onReturnOfFriendList
-	/// runs, which this file never calls.
-	/// </summary>
 	private void loadLeaderBoardByFriends(int a_limit)
 	{
 		m_state_leaderboard_friends = STATE_LEADERBOARD.NONE;
@@ -175,6 +167,7 @@ public class Leaderboard : MonoBehaviour
 		if (MEFacebook.Instance.isSessionValid)
 		{
 			m_state_leaderboard_friends = STATE_LEADERBOARD.WAIT_LOAD;
+			onReturnOfFriendList();
 		}
 	}
 	
@@ -415,11 +408,17 @@ public class Leaderboard : MonoBehaviour
 				GUILayout.BeginVertical();
 
 				int temp = 0;
-				// Takes three rows from m_leaderboard_region for each region name, using the
-				// running index temp. If the list has fewer than three times the number of region
-				// names, the indexer throws.
-				foreach (string name in FranceRegionMap.m_instance.getListOfRegion()) 
+				int l_nameIndex = 0;
+				// Takes three rows from m_leaderboard_region for each region, in the order they were
+				// loaded, under the region's name; the overseas regions share one name. If the list has
+				// fewer than three rows per region, the indexer throws.
+				foreach (FranceRegion l_region in Enum.GetValues(typeof(FranceRegion)))
 				{
+					bool l_overseas = l_region == FranceRegion.REGION_GUADELOUPE || l_region == FranceRegion.REGION_GUYANE
+						|| l_region == FranceRegion.REGION_MARTINIQUE || l_region == FranceRegion.REGION_MAYOTTE || l_region == FranceRegion.REGION_REUNION;
+					string name = FranceRegionMap.m_instance.getListOfRegion()[l_overseas ? 9 : l_nameIndex];
+					if (!l_overseas || l_region == FranceRegion.REGION_GUADELOUPE)
+						l_nameIndex++;
 					 GUILayout.BeginHorizontal();
                     GUILayout.Label(METext.GetText(name), MEMenu.GUISkin.GetStyle("Classement_Table_Header"), GUILayout.Width(cur_rect.width));
                     GUILayout.EndHorizontal();

@@ -105,6 +105,7 @@ public class MEAchievementsManager : MonoBehaviour {
             }
         }
 
+        MEProfile.Achievements = achievements;
         MEProfile.Save();
     }
 
@@ -429,7 +430,7 @@ public class MEAchievementsManager : MonoBehaviour {
             MEPopup mep = MEMenu.GetPopup(a_achievement.name);
             int index = MEMenu.GetPopupIndex(mep);
 
-            if (mep.state == (MEPopupState.Init | MEPopupState.Waiting | MEPopupState.FadeIn | MEPopupState.Showing))
+            if ((mep.state & (MEPopupState.Init | MEPopupState.Waiting | MEPopupState.FadeIn | MEPopupState.Showing)) != 0)
             {
                 mep.text.text = a_achievement.description + Environment.NewLine + a_achievement.progressAsString;
 

@@ -4,21 +4,6 @@ using System.Runtime;
 using System.Collections.Generic;
 using System.Linq;
 
-public class AvatarMCRessources {
-	public UnityEngine.Texture m_texture = null;
-}
-
-public class ColorsSaveForEditor {
-	public ColorsSaveForEditor(Color p_color_0, Color p_color_1, Color p_color_2) {
-		m_color_0 = p_color_0;
-		m_color_1 = p_color_1;
-		m_color_2 = p_color_2;
-	}
-	public Color m_color_0 = Color.black;
-	public Color m_color_1 = Color.black;
-	public Color m_color_2 = Color.black;
-}
-
 public class MEAvatarCreation: MonoBehaviour {
 	
 	public MEAvatarCState					m_AvatarCreationState;

@@ -222,6 +222,10 @@ public class MEConsole : MonoBehaviour
     public static void Log(string a_str, bool  a_debuglog = false)
     {
         Instance.AddToConsole(a_str);
+        if (a_debuglog)
+        {
+            Debug.Log(a_str);
+        }
     }
     // @endcond
     

@@ -8,33 +8,6 @@ public enum ContactType {
 	WALL
 };
 
-// 従来 : 地面に足が着いているか判定すれば良い
-// Wallrun : 現在の向き(右 or 左)を考えれば判定できる
-public class Contact {
-
-	public ContactType		type;
-	public Collider 		collider; // 地面コライダー や 壁コライダー
-	public Vector3			position;
-	public Vector3 			normal;
-
-	public Contact() {
-		type = ContactType.EMPTY;
-		collider = null;
-		position = Vector3.zero;
-		normal = Vector3.zero;
-	}
-};
-
-public enum CONTROLLER_STATE_t {
-	IDLE,
-	RUNNING,
-	WALLSLIDING,
-	JUMPING,
-	WALLJUMPING,
-	FALLING,
-	ROLLING
-};
-
 /// <summary>
 /// Physics body driven by keyboard and joystick input; the state set here is read by FixedUpdate
 /// for the colour and by subclasses for animation.
@@ -259,10 +232,7 @@ public class MEController : MonoBehaviour {
 		SetContact(a_collision);
 		contacts.AddRange(a_collision.contacts);
 	}
-	/// <summary>
-	/// Unity only calls OnCollisionStay; with this name the method is never called by the engine.
-	/// </summary>
-	public void OnCollisioStay(Collision a_collision) {
+	public void OnCollisionStay(Collision a_collision) {
 		SetContact(a_collision);
 		contacts.AddRange(a_collision.contacts);
 	}

@@ -889,7 +889,7 @@ public class MEGUIElement
 
             case ELEMENT_TYPE_t.AUTO_SCROLLVIEW:
                 {
-                    GUISkin l_backupSkin = GUI.skin;
+                    GUISkin l_backupScrollSkin = GUI.skin;
                     GUI.skin = MEMenu.GUISkin;
                     scroll = GUI.BeginScrollView(a_rect, scroll, scrollRect);
 
@@ -946,7 +946,7 @@ public class MEGUIElement
 
                     }
 
-                    GUI.skin = l_backupSkin;
+                    GUI.skin = l_backupScrollSkin;
                 }
                 break;
         }

@@ -502,11 +502,11 @@ public class MEQuizz : MonoBehaviour
 			// next sequence
 			if (CurrentQuizz.sequence.failNextSequenceId >= 0 && CurrentQuizz.sequence.failNextSequenceId < m_sequences.Count)
 			{				
-				if(m_downloadUGC)
+				if (m_downloadUGC && m_ugcState != UGC_STATE.ERRROR)
 				{
-					if(m_state == QUIZZ_STATE.READY_FORNEXTSEQ)
+					if (m_ugcState == UGC_STATE.READY)
 					{
-						m_sequencesInstances.Add( new MEQuizzSequenceInstance(m_sequences[CurrentQuizz.sequence.failNextSequenceId],m_questions) );
+						m_sequencesInstances.Add( new MEQuizzSequenceInstance(m_sequences[CurrentQuizz.sequence.failNextSequenceId],m_ugcQuestions) );
 						m_sequenceId++;
 					}
 					else

@@ -19,7 +19,7 @@ public class MEQuizzSequence
     public bool overwriteScore;
     
     public int category;
-    public MEQuestion.DIFFICULTY_t difficulty = MEQuestion.DIFFICULTY_t.ALL;
+    public MEQuestion.DIFFICULTY_t difficulty = MEQuestion.DIFFICULTY_ALL;
     public MEQuestion.SORTMODE_t sortMode;
     public int secondChanceCost;
     

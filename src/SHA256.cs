@@ -78,9 +78,9 @@ public class SHA256 : MonoBehaviour {
 			new byte[]{198, 113, 120, 242}
 		};
 		for (int i = 0; i < 64; i++) {
-			// BitArray takes bit 0 from the lowest bit of byte 0, so bits within each word run
-			// least significant byte first.
-			k[i] = new BitArray(bk[i]);
+			// BitArray takes bit 0 from the lowest bit of byte 0, so the bytes go in reversed: bit i is
+			// the word's bit i.
+			k[i] = new BitArray(new byte[]{bk[i][3], bk[i][2], bk[i][1], bk[i][0]});
 		}
 		
 		return k;
@@ -100,7 +100,7 @@ public class SHA256 : MonoBehaviour {
 			new byte[]{91, 224, 205, 25}
 		};
 		for (int i = 0; i < 8; i++) {
-			h[i] = new BitArray(bh[i]);
+			h[i] = new BitArray(new byte[]{bh[i][3], bh[i][2], bh[i][1], bh[i][0]});
 		}
 		
 		return h;
@@ -115,17 +115,17 @@ public class SHA256 : MonoBehaviour {
 		int k = message.Length * 8;
 
 		// Calcul du nb de 0 à ajouter à la fin du message
-		int nbOf0 = 448 - (k - 1);
+		int nbOf0 = 448 - (k + 1);
 		Debug.Log ("nbOf0 " + nbOf0);
 		// Brings a negative count back into range by adding one 512-bit block at a time.
 		while (nbOf0 < 0) {
 			nbOf0 += 512;
 		}
-		Debug.Log ("message.Length + (nbOf0 / 8) + 8 " + (message.Length + (nbOf0 / 8) + 8));
+		Debug.Log ("message.Length + ((nbOf0 + 1) / 8) + 8 " + (message.Length + ((nbOf0 + 1) / 8) + 8));
 
-		// The buffer holds the message, the zero bytes and 8 length bytes; e.g. 3 + 425/8 + 8 = 64
-		// bytes.
-		byte[] newMessage = new byte[message.Length + (nbOf0 / 8) + 8];
+		// The buffer holds the message, the 1 bit and the zero bits, and 8 length bytes; e.g.
+		// 3 + (423 + 1) / 8 + 8 = 64 bytes.
+		byte[] newMessage = new byte[message.Length + ((nbOf0 + 1) / 8) + 8];
 		
 		for (int i = 0; i < message.Length ; i++) {
 			newMessage[i] = message[i];
@@ -134,28 +134,28 @@ public class SHA256 : MonoBehaviour {
 		BitArray bitArrayMessage = new BitArray(newMessage);
 
 		/// Ajout 1
-		bitArrayMessage.Set (k + 1, true);
+		bitArrayMessage.Set (k + 7, true);
 
 		/// Ajout nb de 0
-		for (int i = k + 2; i < nbOf0; i++) {
+		for (int i = k + 8; i < nbOf0; i++) {
 			bitArrayMessage.Set (i, false);
 		}
 
 		/// Ajout taille du message
-		for (int i = k + 2; i < nbOf0; i++) {
+		for (int i = k + 8; i < nbOf0; i++) {
 			bitArrayMessage.Set (i, false);
 		}
 
 		bitArrayMessage.CopyTo (newMessage, 0);
 
-		// Length in bytes from an int, so only 4 bytes of it are written below.
-		byte[] longToBytes = System.BitConverter.GetBytes(message.Length);
+		// Length in bits, most significant byte last in the buffer's final 8 bytes.
+		byte[] longToBytes = System.BitConverter.GetBytes(k);
 		
 		string s = string.Empty;
-		newMessage[message.Length + (nbOf0 / 8) + 1] = longToBytes[0];
-		newMessage[message.Length + (nbOf0 / 8) + 2] = longToBytes[1];
-		newMessage[message.Length + (nbOf0 / 8) + 3] = longToBytes[2];
-		newMessage[message.Length + (nbOf0 / 8) + 4] = longToBytes[3];
+		newMessage[newMessage.Length - 1] = longToBytes[0];
+		newMessage[newMessage.Length - 2] = longToBytes[1];
+		newMessage[newMessage.Length - 3] = longToBytes[2];
+		newMessage[newMessage.Length - 4] = longToBytes[3];
 
 		s = string.Empty;
 		bitArrayMessage = new BitArray(newMessage);
@@ -167,34 +167,40 @@ public class SHA256 : MonoBehaviour {
 	}
 
 	private static BitArray _Ch(BitArray x, BitArray y, BitArray z) {
-		// BitArray.And, Xor, Or and Not modify the instance they are called on and return it, so
-		// the arguments here are changed in place.
-		BitArray yAndX = y.And (x);
-		BitArray xNotAndZ = z.And (x.Not ());
+		// BitArray.And, Xor, Or and Not modify the instance they are called on, so they work on copies.
+		BitArray yAndX = new BitArray (y).And (x);
+		BitArray xNotAndZ = new BitArray (z).And (new BitArray (x).Not ());
 		
 		return yAndX.Xor (xNotAndZ);
 	}
 
 	private static BitArray _Maj(BitArray x, BitArray y, BitArray z) {
-		BitArray yAndX = y.And (x);
-		BitArray zAndX = z.And (x);
-		BitArray zAndY = z.And (y);
+		BitArray yAndX = new BitArray (y).And (x);
+		BitArray zAndX = new BitArray (z).And (x);
+		BitArray zAndY = new BitArray (z).And (y);
 		
 		return yAndX.Xor (zAndX).Xor (zAndY);
 	}
 
 	private static BitArray _shift(int n, BitArray x) {
-		// Moves bits down by n in place on the caller's array; the top n bits keep their old
-		// values.
+		// Moves bits down by n in a copy; the top n bits become 0.
+		x = new BitArray (x);
 		for (int i = n; i < x.Count; i++) {
 			x[i - n] = x[i];
+		}
+		for (int i = x.Count - n; i < x.Count; i++) {
+			x[i] = false;
 		}
 		return x;
 	}
 
 	private static BitArray _unshift(int n, BitArray x) {
+		x = new BitArray (x);
 		for (int i = x.Count - 1; i >= n; i--) {
 			x[i] = x[i - n];
+		}
+		for (int i = 0; i < n; i++) {
+			x[i] = false;
 		}
 		return x;
 	}
@@ -225,10 +231,10 @@ public class SHA256 : MonoBehaviour {
 			}
 			else if (x.Get (i) || y.Get (i))
 			{
-				c.Set (i, true);
-				isRetenue = false;
+				c.Set (i, !isRetenue);
 			}
 			else {
+				c.Set (i, isRetenue);
 				isRetenue = false;
 			}
 		}
@@ -262,12 +268,11 @@ public class SHA256 : MonoBehaviour {
 		// One pass per 64-byte block of the padded message.
 		for (int j = 0; j < (message.Length / 64); j++) {			
 			/// Message en 512bit de BitArray
-			BitArray[] M = new BitArray [64];
+			BitArray[] M = new BitArray [16];
 			
 			int t = 0;
-			for (int i = j * 64; i < (j + 1) * 64; i++) {
-				// Each M entry holds a single byte, 8 bits, not a 32-bit word.
-				M[t] = new BitArray (new byte[]{message[i]});
+			for (int i = j * 64; i < (j + 1) * 64; i += 4) {
+				M[t] = new BitArray (new byte[]{message[i + 3], message[i + 2], message[i + 1], message[i]});
 				t++;
 			}
 
@@ -297,8 +302,6 @@ public class SHA256 : MonoBehaviour {
 				}
 			}
 			
-			// The working variables are the same objects as H, so the in-place BitArray operations
-			// also touch H.
 			BitArray a = H[0];
 			BitArray b = H[1];
 			BitArray c = H[2];
@@ -310,7 +313,7 @@ public class SHA256 : MonoBehaviour {
 			
 			for (int t3 = 0; t3 < W.Length; t3++)
 			{
-				BitArray T1 = _add(_add(_add(_add(h, _epsilon1(e)), _Ch(e,f,g)), K[t3]), W[0]);
+				BitArray T1 = _add(_add(_add(_add(h, _epsilon1(e)), _Ch(e,f,g)), K[t3]), W[t3]);
 				BitArray T2 = _add(_epsilon0(a), _Maj(a, b, c));
 				h = g;
 				g = f;
@@ -343,6 +346,9 @@ public class SHA256 : MonoBehaviour {
 		H[5].CopyTo (returnedArray, 20);
 		H[6].CopyTo (returnedArray, 24);
 		H[7].CopyTo (returnedArray, 28);
+		for (int i = 0; i < 32; i += 4) {
+			System.Array.Reverse (returnedArray, i, 4);
+		}
 		return returnedArray;
 	}
 }
