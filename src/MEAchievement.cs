@@ -14,9 +14,10 @@ public class MEAchievement
 	public string			name = string.Empty;
 	public string			description = string.Empty;
 	/// <summary>
-	/// Index of the manager's default pictures (three kinds).
+	/// Kind of the achievement; indexes the manager's default pictures.
 	/// </summary>
-	public int				type;
+	public enum TYPE_t { BRONZE, SILVER, GOLD }
+	public TYPE_t			type;
 	public string			action = string.Empty;
 	public List<string>		cancelingActions = new List<string>();
 	/// <summary>

@@ -216,10 +216,8 @@ public class MEAvatarCreation: MonoBehaviour {
 		}
 		
 		// If the server data was missing or incomplete, the profile string is used. loadSpecific
-		// then records whether the profile gave any parts.
-		if(l_notenough){
-			loadSpecific = _getPrefs();
-		}
+		// records whether the server or the profile gave the parts.
+		loadSpecific = !l_notenough || _getPrefs();
 		
 		// Update polls the bundle manager in this state and finishes the load once the bundle is
 		// ready.
@@ -232,9 +230,7 @@ public class MEAvatarCreation: MonoBehaviour {
 			l_notenough = onLoadData(a_conn.m_result);
 		}
 		
-		if(l_notenough){
-			loadSpecific = _getPrefs();
-		}
+		loadSpecific = !l_notenough || _getPrefs();
 		
 		// In this state Update finishes through endOfEditorLoadDetected, which builds the full
 		// per-sex asset table.
@@ -463,13 +459,12 @@ public class MEAvatarCreation: MonoBehaviour {
 					
 					m_parts_name_asset[l_asset_type] = l_asset_desc[2];
 				}
-				// Profile colour order here is beard, eyes, hair, skin. _getPrefs reads the
-				// colours in MEAvatarColorParts enum order, so the two orders must match.
+				// Colours in MEAvatarColorParts enum order, the order _getPrefs reads them in.
 				String l_avatar_save = "" + (int)m_current_sex;
-				l_avatar_save += "," + m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_BEARD];
+				l_avatar_save += "," + m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_SKIN];
 				l_avatar_save += "," + m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_EYES];
 				l_avatar_save += "," + m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_HAIR];
-				l_avatar_save += "," + m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_SKIN];
+				l_avatar_save += "," + m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_BEARD];
 				
 				foreach(KeyValuePair<MEAvatarParts, string> l_part_name in m_parts_name_asset){
 					l_avatar_save += ";";

@@ -16,7 +16,8 @@ public static class MEInput
     public static POINTER_INPUTS_s OldPointerInputs;
 
     /// <summary>
-    /// GUI-space move (y down) between the last two samples; zero unless both were held.
+    /// Screen-space move (y up) between the last two samples, zero unless both were held: added to
+    /// a GUI scroll position, it makes the content follow the pointer.
     /// </summary>
     public static Vector2 guiDelta = Vector2.zero;
 
@@ -46,7 +47,7 @@ public static class MEInput
             CurPointerInputs.state = l_wasHeld ? POINTER_STATE_t.RELEASED : POINTER_STATE_t.UP;
         }
 
-        guiDelta = (l_held && l_wasHeld) ? CurPointerInputs.guiPosition - OldPointerInputs.guiPosition : Vector2.zero;
+        guiDelta = (l_held && l_wasHeld) ? CurPointerInputs.position - OldPointerInputs.position : Vector2.zero;
 
         if (l_held)
         {

@@ -82,7 +82,7 @@ public class MELeveling : MonoBehaviour
             }
         }
 		
-		return 0;
+		return levelXpList.Count;
     }
     
     

@@ -545,7 +545,7 @@ public class MEQuizz : MonoBehaviour
 
 		MEMenu.AllowPopUpType(MEPopupType.Notif);
 
-		if (CurrentQuizz.IsSuccessfull)
+		if (CurrentQuizz != null && CurrentQuizz.IsSuccessfull)
 		{
 			MESound.PlayRandom(m_winAudioQuizz);
 			Debug.LogWarning("Win "+m_region+" ("+(int)m_region+")");

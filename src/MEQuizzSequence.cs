@@ -152,6 +152,8 @@ public class MEQuizzSequenceInstance
             score++;
             scorePoint += sequence.scoreByRightAnswer;
 		}
+        else
+            playerResults[step] = AnswerType.WRONG;
 
         // Next() always resets the countdown, even when no time limit is set.
         Next();

@@ -24,6 +24,10 @@ public class Main1000e : MEAbstractConnection
 		MEServerDialog.Instance.m_serverUrl = m_serverUrl;
 		MELocale.Init(LANGUAGES.AUTO);
 		m_guestMode = MEProfile.id == string.Empty;
+		if (MEProfile.Status == MEProfile.MEPROFILE_STATUS_t.CREATING)
+		{
+			MEProfile.Save();
+		}
 
 		GameObject l_camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener));
 		l_camera.tag = "MainCamera";
@@ -52,6 +56,11 @@ public class Main1000e : MEAbstractConnection
 		MEAchievementsManager l_achievements = l_engine.gameObject.AddComponent<MEAchievementsManager>();
 		TextAsset l_achievementsData = Resources.Load("achievements", typeof(TextAsset)) as TextAsset;
 		l_achievements.m_achievements = MEData.Deserialize<List<MEAchievement>>(l_achievementsData.text);
+		Texture l_unlocked = Resources.Load("Textures/Achievements/Unlocked", typeof(Texture)) as Texture;
+		Texture l_locked = Resources.Load("Textures/Achievements/Locked", typeof(Texture)) as Texture;
+		l_achievements.m_defaultPictures = new Texture[] { l_unlocked, l_unlocked, l_unlocked };
+		l_achievements.m_defaultLockedPictures = new Texture[] { l_locked, l_locked, l_locked };
+		l_achievements.m_skin = ScriptableObject.CreateInstance<GUISkin>();
 
 		new GameObject("FranceRegionMap").AddComponent<FranceRegionMap>();
 		new GameObject("Leaderboard").AddComponent<Leaderboard>();

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 
-public class GameServer
+public class GameServer : IDisposable
 {
 	public class Player
 	{
@@ -91,6 +91,11 @@ public class GameServer
 	{
 		m_listener.Close();
 		m_thread.Join();
+	}
+
+	public void Dispose()
+	{
+		Stop();
 	}
 
 	void Serve()

@@ -1,0 +1,163 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class AchievementsTests
+{
+	/// <summary>
+	/// Draws what a page's ONGUI modifier would draw.
+	/// </summary>
+	internal class GuiProbe : MonoBehaviour
+	{
+		public Action m_draw;
+
+		void OnGUI()
+		{
+			m_draw();
+		}
+
+		public static GuiProbe Draw(Action a_draw)
+		{
+			GuiProbe l_probe = new GameObject("GuiProbe").AddComponent<GuiProbe>();
+			l_probe.m_draw = a_draw;
+			EngineLoop.Frame();
+			return l_probe;
+		}
+	}
+
+	/// <summary>
+	/// Starts the game and logs in through Facebook, as a player would; the server makes the account.
+	/// </summary>
+	internal static GameServer.Player StartLoggedIn(GameServer a_server)
+	{
+		TestGame.Start(a_server);
+		Main1000e.LoginFB();
+		Assert.True(EngineLoop.RunUntil(() => MEProfile.id != string.Empty));
+		EngineLoop.Frames(2);
+		lock (a_server)
+		{
+			return a_server.Players[int.Parse(MEProfile.id)];
+		}
+	}
+
+	static MEAchievement Find(int a_id)
+	{
+		return MEAchievementsManager.Instance.m_achievements.Find(a_achievement => a_achievement.id == a_id);
+	}
+
+	static string ServerRecord(GameServer a_server, GameServer.Player a_player, int a_id)
+	{
+		lock (a_server)
+		{
+			string l_record;
+			return a_player.Achievements.TryGetValue(a_id, out l_record) ? l_record : null;
+		}
+	}
+
+	[Fact]
+	public void LogsAdvanceFilterCancelAndUnlockWithNotificationsAndSync()
+	{
+		TestGame.Reset();
+		GameServer l_server = TestGame.StartServer();
+		try
+		{
+			GameServer.Player l_player = StartLoggedIn(l_server);
+			MEAchievement l_historian = Find(1), l_streak = Find(2);
+
+			MELogs.Log("QUIZZ_ANSWER_CORRECT", 3);
+			Assert.Equal(0, l_historian.value);
+			Assert.Equal(1, l_streak.value);
+			MELogs.Log("QUIZZ_ANSWER_BAD", 3);
+			Assert.Equal(0, l_streak.value);
+
+			for (int l_i = 1; l_i <= 4; l_i++)
+			{
+				MELogs.Log("QUIZZ_ANSWER_CORRECT", 1);
+				EngineLoop.Frame();
+			}
+			Assert.False(l_historian.completed);
+			Assert.Equal(l_historian.description + Environment.NewLine + "4 / 5", MEMenu.GetPopup(l_historian.name).text.text);
+			Assert.StartsWith("1,False,4,", ServerRecord(l_server, l_player, 1));
+			Assert.Equal(4, l_streak.value);
+			Assert.Null(ServerRecord(l_server, l_player, 2));
+
+			MELogs.Log("QUIZZ_ANSWER_CORRECT", 1);
+			Assert.True(l_historian.completed);
+			Assert.Equal(l_historian.description, MEMenu.GetPopup(l_historian.name).text.text);
+			Assert.True(EngineLoop.RunUntil(() => l_historian.serverSync && ServerRecord(l_server, l_player, 1).StartsWith("1,True,5,")));
+
+			MELogs.Log("QUIZZ_ANSWER_CORRECT", 1);
+			Assert.Equal(5, l_historian.value);
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void SaveThenReloadFromProfileThenFromServer()
+	{
+		TestGame.Reset();
+		GameServer l_server = TestGame.StartServer();
+		try
+		{
+			GameServer.Player l_player = StartLoggedIn(l_server);
+			Find(1).value = 3;
+			Find(2).value = 2;
+			Find(4).completed = true;
+			MEAchievementsManager.Instance.Save();
+
+			EngineLoop.Reset();
+			StartLoggedIn(l_server);
+			Assert.Equal(0, Find(1).value);
+			Find(2).value = 4;
+			EngineLoop.InternetReachability = NetworkReachability.NotReachable;
+			MEAchievementsManager.Instance.Reload();
+			Assert.Equal(MEAchievementsManager.MEAchievementsManagerState.LOCALONLY, MEAchievementsManager.state);
+			Assert.Equal(3, Find(1).value);
+			Assert.Equal(0, Find(2).value);
+			Assert.True(Find(4).completed);
+
+			lock (l_server)
+			{
+				l_player.Achievements[3] = "3,True,10,2024-05-01T10:00:00";
+			}
+			EngineLoop.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			MEAchievementsManager.Instance.Reload();
+			Assert.True(EngineLoop.RunUntil(() => MEAchievementsManager.state == MEAchievementsManager.MEAchievementsManagerState.READY));
+			Assert.True(Find(3).completed);
+			Assert.Equal(10, Find(3).value);
+			Assert.Equal(new DateTime(2024, 5, 1, 10, 0, 0), Find(3).unlockDate);
+			Assert.Equal(3, Find(1).value);
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void AchievementListDrawnAndShared()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		MEAchievementsManager l_manager = MEAchievementsManager.Instance;
+		MEAchievementsManager.UnlockAchievement("Sans faute");
+		Find(3).value = 4;
+
+		string l_list = MEAchievementsManager.GetAchievementListAsString();
+		Assert.Contains("Habitué Gagner 10 quiz" + Environment.NewLine, l_list);
+		Assert.Contains("Sans faute 0 / 1   " + Environment.NewLine + "Gagner un quiz sans erreur", l_list);
+		Assert.StartsWith("Sans faute   Gagner un quiz sans erreur" + Environment.NewLine + "Premier quiz ", MEAchievementsManager.GetAchievementListAsString(true));
+
+		Rect l_drawn = new Rect();
+		GuiProbe.Draw(() => l_drawn = l_manager.OnGUIAchievementList(new Rect(0, 0, 600, 2000), true));
+		float l_row = l_manager.m_defaultPictures[0].height * MEMenu.GlobalRatio * 1.5f + 10f;
+		Assert.Equal(6 * l_row, l_drawn.height, 3);
+		Assert.Equal("Sans faute", l_manager.m_achievements[0].name);
+		Assert.True(EngineLoop.FindControl("Sans faute").Rect.y < EngineLoop.FindControl("Premier quiz").Rect.y);
+		Assert.True(EngineLoop.FindControl("Premier quiz").Rect.y < EngineLoop.FindControl("Habitué").Rect.y);
+		Assert.Contains("4 / 10", EngineLoop.DumpControls());
+	}
+}

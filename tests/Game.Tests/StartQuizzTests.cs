@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start as the host runs it, the connection, and the quiz from the start.
+/// </summary>
+public class StartQuizzTests
+{
+	/// <summary>
+	/// A player of the server stand-in, stored as the server keeps it (the password as the dialog's digest).
+	/// </summary>
+	internal static GameServer.Player AddPlayer(GameServer a_server, string a_mail = "anne@exemple.fr", string a_password = "secret")
+	{
+		GameServer.Player l_player = new GameServer.Player { Id = 1, Email = a_mail, Money = 100,
+			Password = Convert.ToHexStringLower(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(a_password))) };
+		a_server.Players.Add(l_player.Id, l_player);
+		return l_player;
+	}
+
+	/// <summary>
+	/// Logs in with the profile's mail and password, as the login page does, and waits for the answer.
+	/// </summary>
+	internal static void LogIn(string a_mail = "anne@exemple.fr", string a_password = "secret")
+	{
+		MEProfile.mail = a_mail;
+		MEProfile.password = a_password;
+		MEAbstractConnection.Login();
+		Assert.True(EngineLoop.RunUntil(() => MEProfile.GlobalState != MEProfile.MEPROFILE_GLOBAL_STATUS_t.CONNECT, 100));
+	}
+
+	static MEQuizz Quizz()
+	{
+		return GameObject.Find("MEQuizz").GetComponent<MEQuizz>();
+	}
+
+	/// <summary>
+	/// Answers the current question right or wrong and runs until the delayed answer is applied.
+	/// </summary>
+	static void Answer(MEQuizz a_quizz, bool a_right)
+	{
+		MEQuestion l_question = a_quizz.CurrentQuizz.CurQuestion;
+		a_quizz.ValidateAnswer((MEQuestion.ANSWER_ID)Array.IndexOf(l_question.rightAnswers, a_right));
+		Assert.True(EngineLoop.RunUntil(() => a_quizz.CurrentQuizz.m_status != MEQuizzSequenceInstance.SequenceStatus.DELAYED_ANSWER, 100));
+	}
+
+	/// <summary>
+	/// Plays the current sequence with a_right right answers first, then, as the transition page would,
+	/// moves on once it is closed.
+	/// </summary>
+	static void PlaySequence(MEQuizz a_quizz, int a_right)
+	{
+		for (int l_i = 0; !a_quizz.CurrentQuizz.IsComplete; l_i++)
+		{
+			Answer(a_quizz, l_i < a_right);
+		}
+		if (!a_quizz.IsComplete)
+		{
+			a_quizz.TransitionTimeout(0.5f);
+			EngineLoop.RunFor(0.6f);
+		}
+	}
+
+	[Fact]
+	public void StartCreatesTheProfileThenReloadsItInFrenchWithTheConsole()
+	{
+		TestGame.Reset();
+		EngineLoop.SystemLanguage = SystemLanguage.English;
+		TestGame.Start();
+		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.CREATING, MEProfile.Status);
+		Assert.Equal("Valider", METext.GetText("_Valid"));
+		Assert.True(Main1000e.m_guestMode);
+		Assert.NotNull(GameObject.Find("MEQuizz").GetComponent<MEQuizz>().m_textAsset);
+
+		EngineLoop.Reset();
+		TestGame.Start();
+		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.LOADED, MEProfile.Status);
+
+		TestGame.Click("o");
+		Rect l_input = EngineLoop.LastControls.First(a_control => a_control.Kind == "TextField").Rect;
+		EngineLoop.Click(l_input.center.x, l_input.center.y);
+		EngineLoop.Type("resolution");
+		EngineLoop.PressKey(KeyCode.Return);
+		EngineLoop.Step();
+		EngineLoop.RunFor(0.3f);
+		Assert.NotNull(EngineLoop.FindControl("(1024.0, 768.0)"));
+	}
+
+	[Fact]
+	public void LoginLogsInWithTheProfileAndLogoutErasesIt()
+	{
+		TestGame.Reset();
+		GameServer l_server = TestGame.StartServer();
+		Action l_listener = null;
+		try
+		{
+			AddPlayer(l_server);
+			TestGame.Start(l_server);
+			int l_connections = 0;
+			l_listener = () => l_connections++;
+			MEAbstractConnection.m_onConnection += l_listener;
+
+			LogIn("anne@exemple.fr", "faux");
+			Assert.Equal(MEProfile.MEPROFILE_GLOBAL_STATUS_t.DISCONNECTED, MEProfile.GlobalState);
+			Assert.Equal(0, l_connections);
+			Assert.True(Main1000e.m_guestMode);
+			EngineLoop.Frames(2);
+			Assert.NotNull(EngineLoop.FindControl("Connexion impossible."));
+
+			LogIn();
+			Assert.Equal(MEProfile.MEPROFILE_GLOBAL_STATUS_t.LOGGEDIN, MEProfile.GlobalState);
+			Assert.Equal("1", MEProfile.id);
+			Assert.False(Main1000e.m_guestMode);
+			Assert.Equal(1, l_connections);
+			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 100, 20));
+			Assert.True(EngineLoop.RunUntil(() => MEAvatarCreation.m_instance.m_AvatarCreationState == MEAvatarCState.MEAVATC_LOADED, 50));
+
+			// The next start logs in again with the saved profile.
+			EngineLoop.Reset();
+			MEProfile.GlobalState = MEProfile.MEPROFILE_GLOBAL_STATUS_t.DISCONNECTED;
+			TestGame.Start(l_server);
+			Assert.True(EngineLoop.RunUntil(() => MEProfile.GlobalState == MEProfile.MEPROFILE_GLOBAL_STATUS_t.LOGGEDIN, 20));
+
+			MEAbstractConnection.Logout(false);
+			Assert.Equal(MEProfile.MEPROFILE_GLOBAL_STATUS_t.DISCONNECTED, MEProfile.GlobalState);
+			Assert.True(Main1000e.m_guestMode);
+			Assert.Equal("anne@exemple.fr", MEProfile.mail);
+			MEAbstractConnection.Logout(true);
+			Assert.Equal(string.Empty, MEProfile.mail);
+			Assert.Equal(string.Empty, PlayerPrefs.GetString("PROFILE_MAIL"));
+		}
+		finally
+		{
+			MEAbstractConnection.m_onConnection -= l_listener;
+			l_server.Stop();
+		}
+	}
+
+	[Fact]
+	public void StartQuizzNeedsTheStartCostThenAsksTheShippedQuestions()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		MEQuizz l_quizz = Quizz();
+		MEProfile.Money = 9;
+		l_quizz.StartQuizz();
+		EngineLoop.Frames(2);
+		Assert.Null(l_quizz.CurrentQuizz);
+		Assert.Equal(MEQuizz.QUIZZ_STATE.EMPTY, l_quizz.m_state);
+		Assert.NotNull(EngineLoop.FindControl("Pas assez de crédits disponibles !"));
+		MEPage l_quizzPage = new GameObject("Quizz").AddComponent<MEPage>();
+		MEMenu.GotoPage(l_quizzPage);
+		Assert.Null(MEMenu.pageActive);
+
+		MEProfile.Money = 10;
+		l_quizz.StartQuizz();
+		Assert.Equal(MEQuizz.QUIZZ_STATE.READY_FOR_START, l_quizz.m_state);
+		Assert.Equal(MEQuizzSequenceInstance.SequenceStatus.WAITING, l_quizz.CurrentQuizz.m_status);
+		MEMenu.GotoPage(l_quizzPage);
+		Assert.Equal(l_quizzPage, MEMenu.pageActive);
+		Assert.Equal("1/3 : Questions blanches", l_quizz.CurrentQuizz.sequence.title);
+		string l_shipped = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Questions", "questions.xml"));
+		Assert.Equal(3, l_quizz.CurrentQuizz.questions.Count);
+		Assert.All(l_quizz.CurrentQuizz.questions, a_question => Assert.Contains("title=\"" + a_question.title + "\"", l_shipped));
+	}
+
+	[Fact]
+	public void AnswersPlayTheirSoundAndAreRevealedAfterTheDelay()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		MEQuizz l_quizz = Quizz();
+		MEProfile.Money = 10;
+		l_quizz.StartQuizz();
+		MEQuestion l_first = l_quizz.CurrentQuizz.CurQuestion;
+
+		MESound.Source.Stop();
+		l_quizz.ValidateAnswer((MEQuestion.ANSWER_ID)Array.IndexOf(l_first.rightAnswers, true));
+		Assert.Equal("right", MESound.Source.clip.name);
+		Assert.Equal(MEQuizzSequenceInstance.SequenceStatus.DELAYED_ANSWER, l_quizz.CurrentQuizz.m_status);
+		EngineLoop.RunFor(0.9f);
+		Assert.Equal(0, l_quizz.CurrentQuizz.step);
+		EngineLoop.RunFor(0.2f);
+		Assert.Equal(1, l_quizz.CurrentQuizz.step);
+		Assert.Equal(1, l_quizz.CurrentQuizz.score);
+		Assert.Equal("10", l_quizz.GetScorePoint());
+
+		// A wrong answer waits the whole delay; played over another sound, its sound is queued.
+		MESound.Play(l_quizz.m_timerTick);
+		l_quizz.ValidateAnswer((MEQuestion.ANSWER_ID)Array.IndexOf(l_quizz.CurrentQuizz.CurQuestion.rightAnswers, false));
+		Assert.Equal("tick", MESound.Source.clip.name);
+		EngineLoop.RunFor(0.6f);
+		Assert.Equal("wrong", MESound.Source.clip.name);
+		EngineLoop.RunFor(1.3f);
+		Assert.Equal(1, l_quizz.CurrentQuizz.step);
+		EngineLoop.RunFor(0.2f);
+		Assert.Equal(2, l_quizz.CurrentQuizz.step);
+		Assert.Equal(1, l_quizz.CurrentQuizz.score);
+		Assert.False(l_quizz.CurrentQuizz.LastAnswerWasRight());
+	}
+
+	[Fact]
+	public void CountdownRunningOutAnswersTimeOver()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		MEQuizz l_quizz = Quizz();
+		MEProfile.Money = 10;
+		l_quizz.StartQuizz();
+		float l_start = Time.time;
+
+		Assert.True(EngineLoop.RunUntil(() => l_quizz.CurrentQuizz.step == 1, 32 * 40));
+		Assert.True(Time.time - l_start >= 30f);
+		Assert.Equal("finaltick", MESound.Source.clip.name);
+		Assert.Equal(MEQuestion.ANSWER_ID.TIMEOVER, l_quizz.CurrentQuizz.playerAnswers[0]);
+		Assert.Equal(AnswerType.TIME_OUT, l_quizz.CurrentQuizz.playerResults[0]);
+		Assert.Equal(30f, l_quizz.CurrentQuizz.countDownValue, 1);
+	}
+
+	[Fact]
+	public void GuestGamesRunTheChainAndPayTheOverwrittenScore()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		MEQuizz l_quizz = Quizz();
+		MEProfile.Money = 10;
+
+		// Lost at Banco: its score on a loss replaces the 110 points won before.
+		l_quizz.StartQuizz();
+		PlaySequence(l_quizz, 3);
+		PlaySequence(l_quizz, 2);
+		PlaySequence(l_quizz, 1);
+		Assert.Equal("Banco", l_quizz.CurrentQuizz.sequence.title);
+		PlaySequence(l_quizz, 0);
+		Assert.True(l_quizz.IsComplete);
+		Assert.Equal(110, MEProfile.Money);
+		Assert.Equal(4, l_quizz.m_sequencesInstances.Count);
+
+		// Won to the end: Super Banco's prize is paid.
+		l_quizz.StartQuizz();
+		PlaySequence(l_quizz, 2);
+		PlaySequence(l_quizz, 1);
+		PlaySequence(l_quizz, 1);
+		PlaySequence(l_quizz, 1);
+		Assert.Equal("Super Banco", l_quizz.CurrentQuizz.sequence.title);
+		PlaySequence(l_quizz, 1);
+		Assert.True(l_quizz.IsComplete);
+		Assert.Equal(1110, MEProfile.Money);
+		Assert.Equal(1110, int.Parse(PlayerPrefs.GetString("PROFILE_MONEY")));
+
+		// A sequence lost before Banco ends the game with the points won so far.
+		l_quizz.StartQuizz();
+		PlaySequence(l_quizz, 1);
+		Assert.True(l_quizz.IsComplete);
+		Assert.Equal(1120, MEProfile.Money);
+	}
+
+	[Fact]
+	public void LoggedInGameSendsItsStatsAndCallsTheEndCallback()
+	{
+		TestGame.Reset();
+		GameServer l_server = TestGame.StartServer();
+		try
+		{
+			GameServer.Player l_player = AddPlayer(l_server);
+			TestGame.Start(l_server);
+			LogIn();
+			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 100, 20));
+			MEQuizz l_quizz = Quizz();
+			int l_ends = 0;
+			l_quizz.SetEndQuizzCB(() => l_ends++);
+
+			l_quizz.StartQuizz();
+			PlaySequence(l_quizz, 1);
+			Assert.True(l_quizz.IsComplete);
+			Assert.Equal(1, l_ends);
+			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 110, 20));
+			Assert.Equal(1, l_player.Games);
+			Dictionary<string, string> l_stats = MEStats<GameStats>.Instance.getGameStatsConf().getParamsToSend();
+			Assert.Equal("3", l_stats["nb_questions"]);
+			Assert.Equal(new[] { "1", "0", "0" }, new[] { l_stats["stat_question_isgood_0"], l_stats["stat_question_isgood_1"], l_stats["stat_question_isgood_2"] });
+		}
+		finally
+		{
+			l_server.Stop();
+		}
+	}
+}
