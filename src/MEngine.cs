@@ -57,7 +57,7 @@ public class MEngine : MonoBehaviour
 
     public static Vector2 Resolution
     {
-        get { return new Vector2(Screen.width, Screen.height); }
+        get { return MEUtilities.GetResolution(); }
     }
 
     void Awake()

@@ -95,14 +95,14 @@ public class FrameworkTests
 		GUIControlRecord l_open = EngineLoop.LastControls.Find(a_c => a_c.Text == "o");
 		EngineLoop.Click(l_open.Rect.center.x, l_open.Rect.center.y);
 		EngineLoop.Step();
-		Scene.Control("Console");
+		TestGame.Control("Console");
 
 		Command("help");
-		Scene.Control("switchcameramode");
+		TestGame.Control("switchcameramode");
 		Command("resolution");
-		Scene.Control(new Vector2(1024, 768).ToString());
+		TestGame.Control(new Vector2(1024, 768).ToString());
 		Command("DisplayDeviceInfos");
-		Scene.Control("Res : 1024,768");
+		TestGame.Control("Res : 1024,768");
 		Command("ClearProfile");
 		Assert.Equal(string.Empty, MEProfile.mail);
 		Assert.Equal(string.Empty, PlayerPrefs.GetString("PROFILE_MAIL"));
@@ -123,7 +123,7 @@ public class FrameworkTests
 		}
 		Assert.Equal("[Test] both", l_debugLog.ToString().Trim());
 		EngineLoop.RunFor(0.3f);
-		Scene.Control("[Test] console only");
+		TestGame.Control("[Test] console only");
 	}
 
 	[Fact]
@@ -146,7 +146,7 @@ public class FrameworkTests
 		EngineLoop.MouseUp(250, 100);
 		EngineLoop.Step();
 		Assert.Equal(0, l_map.getCurrentRegion());
-		Assert.Equal(270f, Scene.Control("Île-de-France").Rect.y, 3);
+		Assert.Equal(270f, TestGame.Control("Île-de-France").Rect.y, 3);
 		Scene.Press("Île-de-France");
 		Assert.Equal(10, l_map.getCurrentRegion());
 		l_map.setCurrentRegionCalibrate();
@@ -186,14 +186,14 @@ public class FrameworkTests
 		l_background.m_textures = new List<Texture> { l_map.getCurrentRegionTexture() };
 		l_object.SetActive(true);
 		EngineLoop.Frame();
-		Assert.Equal(new Rect(0, 0, 1024, 768), Scene.Control("france").Rect);
+		Assert.Equal(new Rect(0, 0, 1024, 768), TestGame.Control("france").Rect);
 		l_map.SetRegion(l_object);
 		EngineLoop.Frame();
-		Scene.Control("region_alsace");
+		TestGame.Control("region_alsace");
 		l_map.setCurrentRegion(FranceRegion.REGION_CORSE);
 		l_map.SetRegion(l_object);
 		EngineLoop.Frame();
-		Scene.Control("france");
+		TestGame.Control("france");
 	}
 
 	[Fact]
@@ -217,9 +217,9 @@ public class FrameworkTests
 		l_object.SendMessage("OnCollisionEnter", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, Vector3.up) }));
 		EngineLoop.Frames(2);
 		Assert.Equal("IDLE", l_clip.AnimationName);
-		Scene.Control("IDLE_0");
+		TestGame.Control("IDLE_0");
 		EngineLoop.RunFor(0.25f);
-		Scene.Control("IDLE_1");
+		TestGame.Control("IDLE_1");
 
 		EngineLoop.KeyDown(KeyCode.LeftControl);
 		EngineLoop.KeyDown(KeyCode.RightArrow);

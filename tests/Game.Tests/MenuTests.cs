@@ -80,7 +80,7 @@ public static class Scene
 	/// <summary>Presses the control, holds the button a frame, then releases it: a pick in a scrolling select box.</summary>
 	public static void Press(string a_text)
 	{
-		Vector2 l_at = Control(a_text).Rect.center;
+		Vector2 l_at = TestGame.Control(a_text).Rect.center;
 		EngineLoop.MouseDown(l_at.x, l_at.y);
 		EngineLoop.Frames(2);
 		EngineLoop.MouseUp(l_at.x, l_at.y);
@@ -90,13 +90,6 @@ public static class Scene
 	public static MenuProbe Probe()
 	{
 		return new GameObject("Probe").AddComponent<MenuProbe>();
-	}
-
-	public static GUIControlRecord Control(string a_text)
-	{
-		GUIControlRecord l_control = EngineLoop.FindControl(a_text);
-		Assert.True(l_control != null, "no control showing \"" + a_text + "\" in:\n" + EngineLoop.DumpControls());
-		return l_control;
 	}
 }
 
@@ -122,23 +115,23 @@ public class MenuTests
 		EngineLoop.Frame();
 		Assert.Equal(MENU_STATUS_t.ACTIVE, MEMenu.Status);
 		Assert.Equal("home on", l_probe.m_said);
-		Scene.Control("Accueil");
+		TestGame.Control("Accueil");
 
 		MEMenu.GotoPage("Options");
 		Assert.False(l_home.enabled);
 		Assert.Equal(1, l_probe.m_calls);
 		Assert.Equal(MENU_STATUS_t.FADEIN, MEMenu.Status);
 		EngineLoop.RunFor(0.5f);
-		Assert.InRange(Scene.Control("Options").Rect.x, -300f, 299f);
+		Assert.InRange(TestGame.Control("Options").Rect.x, -300f, 299f);
 		EngineLoop.RunFor(0.6f);
 		Assert.Equal(MENU_STATUS_t.ACTIVE, MEMenu.Status);
-		Assert.Equal(300f, Scene.Control("Options").Rect.x);
+		Assert.Equal(300f, TestGame.Control("Options").Rect.x);
 
 		MEMenu.GoBackPage();
 		Assert.Equal(MENU_STATUS_t.FADEOUT, MEMenu.Status);
 		EngineLoop.RunFor(0.5f);
 		Assert.Same(l_options, MEMenu.pageActive);
-		Assert.InRange(Scene.Control("Options").Rect.x, -300f, 299f);
+		Assert.InRange(TestGame.Control("Options").Rect.x, -300f, 299f);
 		EngineLoop.RunFor(0.6f);
 		Assert.Same(l_home, MEMenu.pageActive);
 		Assert.Equal(MENU_STATUS_t.ACTIVE, MEMenu.Status);
@@ -208,20 +201,20 @@ public class MenuTests
 		MEMenu.GotoPage(Scene.Page("Page", l_hello, l_image, l_bar, l_hidden, l_shown, l_locked));
 		EngineLoop.Frame();
 
-		Scene.Control("Bonjour a@b.fr");
+		TestGame.Control("Bonjour a@b.fr");
 		l_probe.Mail = "x@y.de";
 		EngineLoop.Frame();
-		Scene.Control("Bonjour x@y.de");
-		Assert.Equal(new Rect(10, 60, 200, 40), Scene.Control("ProgressBar_Inside").Rect);
+		TestGame.Control("Bonjour x@y.de");
+		Assert.Equal(new Rect(10, 60, 200, 40), TestGame.Control("ProgressBar_Inside").Rect);
 		Assert.Equal(new Rect(299, 60, 50.5f, 40), EngineLoop.LastControls.Last(a_c => a_c.Text == "ProgressBar_Inside").Rect);
 		Assert.Null(EngineLoop.FindControl("Cache"));
-		Scene.Control("Visible");
+		TestGame.Control("Visible");
 		TestGame.Click("Verrou");
 		Assert.Equal(1, l_probe.m_calls);
 
 		l_probe.m_shown = false;
 		EngineLoop.Frame();
-		Scene.Control("Cache");
+		TestGame.Control("Cache");
 		Assert.Null(EngineLoop.FindControl("Visible"));
 		TestGame.Click("Verrou");
 		Assert.Equal(1, l_probe.m_calls);
@@ -243,7 +236,7 @@ public class MenuTests
 
 		TestGame.Click("[ ] Son");
 		Assert.True(l_probe.m_on);
-		Scene.Control("[x] Son");
+		TestGame.Control("[x] Son");
 		TestGame.Click("[x] Son");
 		Assert.True(l_probe.m_on);
 
@@ -254,7 +247,7 @@ public class MenuTests
 		TestGame.Click("News");
 		Assert.False(l_man.selected);
 		Assert.True(l_woman.selected && l_news.selected);
-		Scene.Control("[x] Femme");
+		TestGame.Control("[x] Femme");
 	}
 
 	[Fact]
@@ -310,7 +303,7 @@ public class MenuTests
 		MEMenu.GotoPage(Scene.Page("Scores", l_list));
 		EngineLoop.Frame();
 
-		Assert.Equal(new Rect(100, 200, 282, 40), Scene.Control("Row 2").Rect);
+		Assert.Equal(new Rect(100, 200, 282, 40), TestGame.Control("Row 2").Rect);
 		TestGame.Click("Row 2");
 		Assert.Equal("Row 2", l_probe.m_said);
 
@@ -318,7 +311,7 @@ public class MenuTests
 		EngineLoop.MouseMove(200, 150);
 		EngineLoop.MouseUp(200, 150);
 		EngineLoop.Frames(10);
-		Assert.Equal(-200f, Scene.Control("Row 0").Rect.y);
+		Assert.Equal(-200f, TestGame.Control("Row 0").Rect.y);
 	}
 
 	static MEGUIElement Field(ELEMENT_TYPE_t a_type, string a_name, float a_y)
@@ -425,9 +418,9 @@ public class MenuTests
 		MEMenu.AddPopup("Bravo", "Niveau 2", MEPopupType.Notif, null, null, null, 2f);
 		Assert.Equal(MENU_STATUS_t.ACTIVE, MEMenu.Status);
 		EngineLoop.RunFor(0.5f);
-		Assert.InRange(Scene.Control("Bravo").Rect.y, -96f, 0f);
+		Assert.InRange(TestGame.Control("Bravo").Rect.y, -96f, 0f);
 		EngineLoop.RunFor(2f);
-		Assert.InRange(Scene.Control("Bravo").Rect.y, 0f, 96f);
+		Assert.InRange(TestGame.Control("Bravo").Rect.y, 0f, 96f);
 		EngineLoop.RunFor(1f);
 		Assert.Equal(MEPopupState.FadeOut, MEMenu.GetPopup("Bravo").state);
 		EngineLoop.RunFor(1.1f);
@@ -452,7 +445,7 @@ public class MenuTests
 		MEMenu.RemovePopup("A", true);
 		EngineLoop.Frame();
 		Assert.Equal(0, MEMenu.GetPopup("A").id);
-		Scene.Control("deux bis");
+		TestGame.Control("deux bis");
 		Assert.Equal(MENU_STATUS_t.POPUP, MEMenu.Status);
 		MEMenu.RemovePopup("B", true);
 		Assert.Equal(MENU_STATUS_t.ACTIVE, MEMenu.Status);
@@ -474,9 +467,9 @@ public class MenuTests
 		EngineLoop.Frame();
 
 		Assert.Equal(1.25f, MEMenu.GlobalRatio);
-		Assert.Equal(new Rect(1190, 0, 250, 50), Scene.Control("DEFAULT").Rect);
-		Assert.Equal(new Rect(1030, 125, 250, 50), Scene.Control("LEFT").Rect);
-		Assert.Equal(new Rect(1350, 250, 250, 50), Scene.Control("RIGHT").Rect);
-		Assert.Equal(new Rect(0, 375, 1600, 50), Scene.Control("STRETCH").Rect);
+		Assert.Equal(new Rect(1190, 0, 250, 50), TestGame.Control("DEFAULT").Rect);
+		Assert.Equal(new Rect(1030, 125, 250, 50), TestGame.Control("LEFT").Rect);
+		Assert.Equal(new Rect(1350, 250, 250, 50), TestGame.Control("RIGHT").Rect);
+		Assert.Equal(new Rect(0, 375, 1600, 50), TestGame.Control("STRETCH").Rect);
 	}
 }

@@ -181,21 +181,6 @@ public class ServerTests
 		Assert.Equal(7, l_player.Money);
 	}
 
-	static MEQuizz Quizz()
-	{
-		return GameObject.Find("MEQuizz").GetComponent<MEQuizz>();
-	}
-
-	/// <summary>
-	/// Picks a right or wrong answer of the current question and waits for its delayed reveal.
-	/// </summary>
-	static void Answer(MEQuizz a_quizz, bool a_right)
-	{
-		MEQuestion l_question = a_quizz.CurrentQuizz.CurQuestion;
-		a_quizz.ValidateAnswer(Enumerable.Range(0, 4).Select(i => (MEQuestion.ANSWER_ID)i).First(a_id => l_question.IsTheRightAnswer(a_id) == a_right));
-		EngineLoop.RunFor(2.5f);
-	}
-
 	static XmlElement Question(int a_id, string a_difficulty)
 	{
 		XmlDocument l_doc = new XmlDocument();
@@ -214,7 +199,7 @@ public class ServerTests
 		l_server.Questions.AddRange(new[] { Question(901, "EASY"), Question(902, "EASY"), Question(903, "EASY"), Question(904, "MEDIUM"), Question(905, "MEDIUM") });
 		TestGame.Start(l_server);
 		GameServer.Player l_player = LogIn(l_server);
-		MEQuizz l_quizz = Quizz();
+		MEQuizz l_quizz = TestGame.Quizz();
 		l_quizz.m_downloadUGC = true;
 		// A second chance after the first round, to take the failure branch of NextSequence.
 		l_quizz.m_sequences[0].failNextSequenceId = 1;
@@ -226,9 +211,9 @@ public class ServerTests
 		// The cost is spent once the questions are in hand.
 		Assert.True(EngineLoop.RunUntil(() => l_player.Money == 90 && MEProfile.Money == 90, 20));
 
-		Answer(l_quizz, false);
-		Answer(l_quizz, false);
-		Answer(l_quizz, false);
+		TestGame.Answer(l_quizz, false);
+		TestGame.Answer(l_quizz, false);
+		TestGame.Answer(l_quizz, false);
 		Assert.False(l_quizz.CurrentQuizz.IsSuccessfull);
 		l_quizz.NextSequence();
 		Assert.True(EngineLoop.RunUntil(() => l_quizz.m_sequenceId == 1, 20));
@@ -242,7 +227,7 @@ public class ServerTests
 		using GameServer l_server = TestGame.StartServer();
 		TestGame.Start(l_server);
 		LogIn(l_server);
-		MEQuizz l_quizz = Quizz();
+		MEQuizz l_quizz = TestGame.Quizz();
 		l_quizz.m_downloadUGC = true;
 
 		// No answer from the server, then no connection at all: an error popup, the game closed as
@@ -276,14 +261,14 @@ public class ServerTests
 		using GameServer l_server = TestGame.StartServer();
 		TestGame.Start(l_server);
 		GameServer.Player l_player = LogIn(l_server);
-		MEQuizz l_quizz = Quizz();
+		MEQuizz l_quizz = TestGame.Quizz();
 		bool l_ended = false;
 		l_quizz.SetEndQuizzCB(() => l_ended = true);
 
 		l_quizz.StartQuizz();
-		Answer(l_quizz, true);
-		Answer(l_quizz, false);
-		Answer(l_quizz, false);
+		TestGame.Answer(l_quizz, true);
+		TestGame.Answer(l_quizz, false);
+		TestGame.Answer(l_quizz, false);
 		Assert.True(l_quizz.IsComplete);
 		Assert.True(l_ended);
 		// stats_game credits the score (one right answer: 10), then the balance is read back.

@@ -33,21 +33,6 @@ public class StartQuizzTests
 		Assert.True(EngineLoop.RunUntil(() => MEProfile.GlobalState != MEProfile.MEPROFILE_GLOBAL_STATUS_t.CONNECT, 100));
 	}
 
-	static MEQuizz Quizz()
-	{
-		return GameObject.Find("MEQuizz").GetComponent<MEQuizz>();
-	}
-
-	/// <summary>
-	/// Answers the current question right or wrong and runs until the delayed answer is applied.
-	/// </summary>
-	static void Answer(MEQuizz a_quizz, bool a_right)
-	{
-		MEQuestion l_question = a_quizz.CurrentQuizz.CurQuestion;
-		a_quizz.ValidateAnswer((MEQuestion.ANSWER_ID)Array.IndexOf(l_question.rightAnswers, a_right));
-		Assert.True(EngineLoop.RunUntil(() => a_quizz.CurrentQuizz.m_status != MEQuizzSequenceInstance.SequenceStatus.DELAYED_ANSWER, 100));
-	}
-
 	/// <summary>
 	/// Plays the current sequence with a_right right answers first, then, as the transition page would,
 	/// moves on once it is closed.
@@ -56,7 +41,7 @@ public class StartQuizzTests
 	{
 		for (int l_i = 0; !a_quizz.CurrentQuizz.IsComplete; l_i++)
 		{
-			Answer(a_quizz, l_i < a_right);
+			TestGame.Answer(a_quizz, l_i < a_right);
 		}
 		if (!a_quizz.IsComplete)
 		{
@@ -145,7 +130,7 @@ public class StartQuizzTests
 	{
 		TestGame.Reset();
 		TestGame.Start();
-		MEQuizz l_quizz = Quizz();
+		MEQuizz l_quizz = TestGame.Quizz();
 		MEProfile.Money = 9;
 		l_quizz.StartQuizz();
 		EngineLoop.Frames(2);
@@ -173,7 +158,7 @@ public class StartQuizzTests
 	{
 		TestGame.Reset();
 		TestGame.Start();
-		MEQuizz l_quizz = Quizz();
+		MEQuizz l_quizz = TestGame.Quizz();
 		MEProfile.Money = 10;
 		l_quizz.StartQuizz();
 		MEQuestion l_first = l_quizz.CurrentQuizz.CurQuestion;
@@ -208,7 +193,7 @@ public class StartQuizzTests
 	{
 		TestGame.Reset();
 		TestGame.Start();
-		MEQuizz l_quizz = Quizz();
+		MEQuizz l_quizz = TestGame.Quizz();
 		MEProfile.Money = 10;
 		l_quizz.StartQuizz();
 		float l_start = Time.time;
@@ -226,7 +211,7 @@ public class StartQuizzTests
 	{
 		TestGame.Reset();
 		TestGame.Start();
-		MEQuizz l_quizz = Quizz();
+		MEQuizz l_quizz = TestGame.Quizz();
 		MEProfile.Money = 10;
 
 		// Lost at Banco: its score on a loss replaces the 110 points won before.
@@ -270,7 +255,7 @@ public class StartQuizzTests
 			TestGame.Start(l_server);
 			LogIn();
 			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 100, 20));
-			MEQuizz l_quizz = Quizz();
+			MEQuizz l_quizz = TestGame.Quizz();
 			int l_ends = 0;
 			l_quizz.SetEndQuizzCB(() => l_ends++);
 

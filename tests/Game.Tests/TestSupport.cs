@@ -50,14 +50,40 @@ public static class TestGame
 	}
 
 	/// <summary>
-	/// Clicks the centre of the first control of the last frame whose text contains a_text, and runs the
-	/// frames of the click.
+	/// The first control of the last frame whose text contains a_text; the test fails when there is none.
 	/// </summary>
-	public static void Click(string a_text)
+	public static GUIControlRecord Control(string a_text)
 	{
 		GUIControlRecord l_control = EngineLoop.FindControl(a_text);
 		Assert.True(l_control != null, "no control showing \"" + a_text + "\" in:\n" + EngineLoop.DumpControls());
-		EngineLoop.Click(l_control.Rect.center.x, l_control.Rect.center.y);
+		return l_control;
+	}
+
+	/// <summary>
+	/// Clicks the centre of that control and runs the frames of the click.
+	/// </summary>
+	public static void Click(string a_text)
+	{
+		Vector2 l_at = Control(a_text).Rect.center;
+		EngineLoop.Click(l_at.x, l_at.y);
 		EngineLoop.Step();
+	}
+
+	/// <summary>
+	/// The quiz object Main1000e sets up.
+	/// </summary>
+	public static MEQuizz Quizz()
+	{
+		return GameObject.Find("MEQuizz").GetComponent<MEQuizz>();
+	}
+
+	/// <summary>
+	/// Answers the current question right or wrong and runs until the delayed answer is applied.
+	/// </summary>
+	public static void Answer(MEQuizz a_quizz, bool a_right)
+	{
+		MEQuestion l_question = a_quizz.CurrentQuizz.CurQuestion;
+		a_quizz.ValidateAnswer((MEQuestion.ANSWER_ID)System.Array.IndexOf(l_question.rightAnswers, a_right));
+		Assert.True(EngineLoop.RunUntil(() => a_quizz.CurrentQuizz.m_status != MEQuizzSequenceInstance.SequenceStatus.DELAYED_ANSWER, 100));
 	}
 }
