@@ -78,7 +78,7 @@ public class MEAchievement
 
 	protected void OnSyncAnswer(MEHttpConnection a_connexion)
 	{
-		serverSync = (a_connexion.connexionState == MEHTTP_STATE_t.DONE);
+		serverSync = (a_connexion.connexionState == MEHTTP_STATE_t.DONE && a_connexion.m_result == "ok");
 	}
 
 	/// <summary>

@@ -8,7 +8,8 @@ using System.Collections.Generic;
 public class Main1000e : MEAbstractConnection
 {
 	/// <summary>
-	/// Guest players keep their money and region on the device; set while no account is logged in.
+	/// Guest players keep their money on the device and start each session with no region; set while no
+	/// account is logged in.
 	/// </summary>
 	public static bool m_guestMode = true;
 
@@ -81,6 +82,7 @@ public class Main1000e : MEAbstractConnection
 		l_meAds.m_pcProfile.m_enableChartBoost = true;
 		l_meAds.m_pcProfile.m_enableFlurry = true;
 		l_meAds.m_pcProfile.m_enableAdWhirl = true;
+		l_meAds.m_androidProfile = l_meAds.m_iOsProfile = l_meAds.m_pcProfile;
 		l_ads.SetActive(true);
 	}
 
@@ -205,6 +207,7 @@ public class Main1000e : MEAbstractConnection
 		{
 			MEProfile.EraseProfile();
 		}
+		MEProfile.id = string.Empty;
 		LoggedOut();
 		return true;
 	}

@@ -320,7 +320,8 @@ namespace UnityEngine
         public static bool PlayFullScreenMovie(string path)
         {
             Debug.Log("Handheld.PlayFullScreenMovie " + path);
-            return true;
+            // The movie is read from its path or from the streaming assets; playing it shows nothing here.
+            return System.IO.File.Exists(path) || System.IO.File.Exists(Application.streamingAssetsPath + "/" + path);
         }
     }
 

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -271,9 +272,11 @@ namespace UnityEngine
             }
         }
 
+        // Input goes first to the lowest depth (drawn last, on top); drawing goes from the highest depth down.
         static void GuiPass(Event a_event)
         {
-            foreach (MonoBehaviour l_mb in Behaviours())
+            bool l_input = a_event.type != EventType.Layout && a_event.type != EventType.Repaint;
+            foreach (MonoBehaviour l_mb in Behaviours().OrderBy(a_mb => l_input ? a_mb.m_guiDepth : -a_mb.m_guiDepth))
             {
                 if (!l_mb.m_started || !Runs(l_mb) || Messages.Find(l_mb.GetType(), "OnGUI", false) == null) continue;
                 Event.current = a_event;

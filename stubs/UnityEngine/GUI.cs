@@ -69,7 +69,12 @@ namespace UnityEngine
         public static Color backgroundColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
-        public static int depth { get; set; }
+        // Kept per component: the engine orders the OnGUI calls by the depth each one last set.
+        public static int depth
+        {
+            get { return s_owner != null ? s_owner.m_guiDepth : 0; }
+            set { if (s_owner != null) s_owner.m_guiDepth = value; }
+        }
 
         // Each OnGUI call starts from the default state, as in the engine.
         internal static void BeginCall(MonoBehaviour a_owner)
@@ -84,7 +89,6 @@ namespace UnityEngine
             color = contentColor = backgroundColor = Color.white;
             enabled = true;
             changed = false;
-            depth = 0;
             s_rotation = 0f;
         }
 

@@ -270,6 +270,7 @@ namespace UnityEngine
     {
         internal GameObject m_gameObject;
         internal bool m_awoken, m_live, m_started;
+        internal int m_guiDepth;
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }

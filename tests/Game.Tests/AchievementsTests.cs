@@ -62,32 +62,35 @@ public class AchievementsTests
 		try
 		{
 			GameServer.Player l_player = StartLoggedIn(l_server);
-			MEAchievement l_historian = Find(1), l_streak = Find(2);
+			MEAchievement l_breton = Find(1), l_streak = Find(2);
 
-			MELogs.Log("QUIZZ_ANSWER_CORRECT", 3);
-			Assert.Equal(0, l_historian.value);
+			// Logged as MEQuizz logs them: answers with the round's category, wins with the quiz's region.
+			MELogs.Log("QUIZZ_WIN", (int)FranceRegion.REGION_CORSE);
+			MELogs.Log("QUIZZ_ANSWER_CORRECT", 0);
+			Assert.Equal(0, l_breton.value);
 			Assert.Equal(1, l_streak.value);
-			MELogs.Log("QUIZZ_ANSWER_BAD", 3);
+			MELogs.Log("QUIZZ_ANSWER_BAD", 0);
 			Assert.Equal(0, l_streak.value);
 
 			for (int l_i = 1; l_i <= 4; l_i++)
 			{
-				MELogs.Log("QUIZZ_ANSWER_CORRECT", 1);
+				MELogs.Log("QUIZZ_ANSWER_CORRECT", 0);
+				MELogs.Log("QUIZZ_WIN", (int)FranceRegion.REGION_BRETAGNE);
 				EngineLoop.Frame();
 			}
-			Assert.False(l_historian.completed);
-			Assert.Equal(l_historian.description + Environment.NewLine + "4 / 5", MEMenu.GetPopup(l_historian.name).text.text);
+			Assert.False(l_breton.completed);
+			Assert.Equal(l_breton.description + Environment.NewLine + "4 / 5", MEMenu.GetPopup(l_breton.name).text.text);
 			Assert.StartsWith("1,False,4,", ServerRecord(l_server, l_player, 1));
 			Assert.Equal(4, l_streak.value);
 			Assert.Null(ServerRecord(l_server, l_player, 2));
 
-			MELogs.Log("QUIZZ_ANSWER_CORRECT", 1);
-			Assert.True(l_historian.completed);
-			Assert.Equal(l_historian.description, MEMenu.GetPopup(l_historian.name).text.text);
-			Assert.True(EngineLoop.RunUntil(() => l_historian.serverSync && ServerRecord(l_server, l_player, 1).StartsWith("1,True,5,")));
+			MELogs.Log("QUIZZ_WIN", (int)FranceRegion.REGION_BRETAGNE);
+			Assert.True(l_breton.completed);
+			Assert.Equal(l_breton.description, MEMenu.GetPopup(l_breton.name).text.text);
+			Assert.True(EngineLoop.RunUntil(() => l_breton.serverSync && ServerRecord(l_server, l_player, 1).StartsWith("1,True,5,")));
 
-			MELogs.Log("QUIZZ_ANSWER_CORRECT", 1);
-			Assert.Equal(5, l_historian.value);
+			MELogs.Log("QUIZZ_WIN", (int)FranceRegion.REGION_BRETAGNE);
+			Assert.Equal(5, l_breton.value);
 		}
 		finally
 		{
@@ -141,9 +144,14 @@ public class AchievementsTests
 	public void AchievementListDrawnAndShared()
 	{
 		TestGame.Reset();
-		TestGame.Start();
+		GameServer l_server = TestGame.StartServer();
+		TestGame.Start(l_server);
 		MEAchievementsManager l_manager = MEAchievementsManager.Instance;
 		MEAchievementsManager.UnlockAchievement("Sans faute");
+		// A guest's sync is refused by the server.
+		EngineLoop.Frames(2);
+		l_server.Stop();
+		Assert.False(Find(4).serverSync);
 		Find(3).value = 4;
 
 		string l_list = MEAchievementsManager.GetAchievementListAsString();

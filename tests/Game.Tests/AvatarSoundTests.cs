@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -201,9 +202,13 @@ public class AvatarSoundTests
 		Assert.Equal(MEMovieStatus.EMPTY, MEMovie.Instance.Status);
 
 		EngineLoop.Platform = RuntimePlatform.Android;
-		MEMovie.Instance.Play("intro.mp4", false);
+		MEMovie.Instance.Play("missing.mp4");
+		Assert.Equal(MEMovieStatus.ERROR, MEMovie.Instance.Status);
+		string l_movie = Path.Combine(EngineLoop.PersistentDataPath, "intro.mp4");
+		File.WriteAllBytes(l_movie, new byte[1]);
+		MEMovie.Instance.Play(l_movie, false);
 		Assert.Equal(MEMovieStatus.PLAYING, MEMovie.Instance.Status);
-		Assert.Equal("intro.mp4", MEMovie.Instance.FileName);
+		Assert.Equal(l_movie, MEMovie.Instance.FileName);
 		Assert.False(MEMovie.Instance.isFullScreen);
 		EngineLoop.Frame();
 		Assert.Equal(MEMovieStatus.FINISHED, MEMovie.Instance.Status);

@@ -214,6 +214,7 @@ public class MenuTests
 
 		l_probe.m_shown = false;
 		EngineLoop.Frame();
+		Assert.Equal(TestGame.Control("Verrou").Rect, TestGame.Control("LockedMask").Rect);
 		TestGame.Control("Cache");
 		Assert.Null(EngineLoop.FindControl("Visible"));
 		TestGame.Click("Verrou");
@@ -374,7 +375,8 @@ public class MenuTests
 	{
 		TestGame.Reset();
 		MenuProbe l_probe = Scene.Probe();
-		MEPage l_home = Scene.Page("Home", Scene.Button("Jouer", 10, 10, Scene.Action(l_probe, "Hit")));
+		// The page wakes before the menu; the popups over it still take the clicks first.
+		MEPage l_home = Scene.Page("Home", Scene.Button("Jouer", 10, 10, Scene.Action(l_probe, "Hit")), Scene.Element(ELEMENT_TYPE_t.BUTTON, "Fond", 0, 0, 1024, 768));
 		MEPage l_game = Scene.Page("Game");
 		MEMenu.GotoPage(l_home);
 		EngineLoop.Frame();

@@ -40,6 +40,8 @@ public class PurchaseAdsTests
 	public void CatalogueListedThenPurchasesAndTapjoyPointsCreditMoney()
 	{
 		TestGame.Reset();
+		// An Android device: MEAds takes that device's settings.
+		EngineLoop.Platform = RuntimePlatform.Android;
 		TapjoyPlugin.tapPointsEarned = null;
 		GameServer l_server = TestGame.StartServer();
 		try

@@ -114,6 +114,13 @@ public class StartQuizzTests
 			Assert.Equal(MEProfile.MEPROFILE_GLOBAL_STATUS_t.DISCONNECTED, MEProfile.GlobalState);
 			Assert.True(Main1000e.m_guestMode);
 			Assert.Equal("anne@exemple.fr", MEProfile.mail);
+
+			// Logged out, the next start is a guest's.
+			EngineLoop.Reset();
+			TestGame.Start(l_server);
+			EngineLoop.Frames(10);
+			Assert.True(Main1000e.m_guestMode);
+			Assert.Equal(MEProfile.MEPROFILE_GLOBAL_STATUS_t.DISCONNECTED, MEProfile.GlobalState);
 			MEAbstractConnection.Logout(true);
 			Assert.Equal(string.Empty, MEProfile.mail);
 			Assert.Equal(string.Empty, PlayerPrefs.GetString("PROFILE_MAIL"));
@@ -159,6 +166,7 @@ public class StartQuizzTests
 		TestGame.Reset();
 		TestGame.Start();
 		MEQuizz l_quizz = TestGame.Quizz();
+		l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
 		MEProfile.Money = 10;
 		l_quizz.StartQuizz();
 		MEQuestion l_first = l_quizz.CurrentQuizz.CurQuestion;
@@ -194,6 +202,7 @@ public class StartQuizzTests
 		TestGame.Reset();
 		TestGame.Start();
 		MEQuizz l_quizz = TestGame.Quizz();
+		l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
 		MEProfile.Money = 10;
 		l_quizz.StartQuizz();
 		float l_start = Time.time;
@@ -212,6 +221,7 @@ public class StartQuizzTests
 		TestGame.Reset();
 		TestGame.Start();
 		MEQuizz l_quizz = TestGame.Quizz();
+		l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
 		MEProfile.Money = 10;
 
 		// Lost at Banco: its score on a loss replaces the 110 points won before.
@@ -236,6 +246,7 @@ public class StartQuizzTests
 		Assert.True(l_quizz.IsComplete);
 		Assert.Equal(1110, MEProfile.Money);
 		Assert.Equal(1110, int.Parse(PlayerPrefs.GetString("PROFILE_MONEY")));
+		Assert.Equal(1, MEAchievementsManager.Instance.m_achievements.Find(a_achievement => a_achievement.name == "Breton").value);
 
 		// A sequence lost before Banco ends the game with the points won so far.
 		l_quizz.StartQuizz();
