@@ -219,8 +219,9 @@ public class FranceRegionMap : MonoBehaviour
 	
 	public string getCurrentRegionName()
 	{
-		if (m_current_region >= 0 && m_current_region < m_listRegionString.Count)
-		    return m_listRegionString[m_current_region];
+		int l_index = getCurrentRegionCalibrate();
+		if (l_index >= 0 && l_index < m_listRegionString.Count)
+		    return m_listRegionString[l_index];
         return string.Empty;
 	}
     	

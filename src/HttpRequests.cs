@@ -308,7 +308,7 @@ public class HttpRequests : MonoBehaviour
         for(int k=0; k < 4; k++)
             l_parameters.Add("reponse" + (k+1), a_answers[k]);
 
-        l_parameters.Add("region_id", MEProfile.GetCustom("region"));
+        l_parameters.Add("region_id", MEProfile.Region);
         l_parameters.Add("cat_id", a_categ);
     	
         MEServerDialog.Instance.computeCommand ("propose_question",

@@ -8,7 +8,7 @@ public class InAppMoneyWin : MEInAppBuySystem
 
     public override void onPurchasedOK(InAppProductData a_product)
     {
-        MEMoney.Instance.AddMoney(m_money, false);
+        MEMoney.Instance.AddMoney(m_money, Main1000e.m_guestMode);
     }
 
     public override void onPurchasedError(InAppProductData a_product)

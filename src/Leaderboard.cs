@@ -92,9 +92,9 @@ public class Leaderboard : MonoBehaviour
 			return ;
 		}
 		
-		// The list is never cleared, so every new region request adds more rows to it. The drawing
-		// code reads it by position, three rows per region.
-		if (m_leaderboard_region == null)
+		// A load that begins at the first region starts the list afresh; the chain then appends each
+		// next region. The drawing code reads it by position, three rows per region.
+		if (m_leaderboard_region == null || m_region == FranceRegion.REGION_ALSACE)
 			m_leaderboard_region = new List<LeaderBoardPlayer>();
 		
 		string[]	results										= a_connect.m_result.Split(sep_1);

@@ -92,9 +92,8 @@ public class MEAchievementsManager : MonoBehaviour {
             return;
         }
 
-        // The copy is shallow: resetting value below still changes the shared MEAchievement
-        // objects in m_achievements, not separate copies.
-        List<MEAchievement> achievements = new List<MEAchievement>(m_achievements);
+        // A deep copy: resetting value below changes only what is saved, not m_achievements.
+        List<MEAchievement> achievements = MEData.Deserialize<List<MEAchievement>>(MEData.Serialize<List<MEAchievement>>(m_achievements));
         foreach (MEAchievement ma in achievements)
         {
             // Unfinished dontSave achievements are zeroed before the profile is written so their
@@ -113,8 +112,8 @@ public class MEAchievementsManager : MonoBehaviour {
     {
         if (MEProfile.Achievements != null)
         {
-            // Saved entries are matched to m_achievements by index, not by id, so any change in
-            // list size discards the whole saved profile rather than risk mismatched values.
+            // Saved entries are matched to m_achievements by id, as drawing the list may sort it;
+            // any change in list size discards the whole saved profile.
             if (m_achievements.Count != MEProfile.Achievements.Count)
             {
                 MEProfile.Achievements.Clear();
@@ -124,6 +123,7 @@ public class MEAchievementsManager : MonoBehaviour {
             {
                 for (int i = 0; i < MEProfile.Achievements.Count; i++)
                 {
+                    MEAchievement l_saved = MEProfile.Achievements.Find(a_saved => a_saved.id == m_achievements[i].id);
                     // dontSave progress always restarts at zero on load, even if an older save
                     // still holds a value.
                     if (m_achievements[i].dontSave)
@@ -132,11 +132,11 @@ public class MEAchievementsManager : MonoBehaviour {
                     }
                     else
                     {
-                        m_achievements[i].value = MEProfile.Achievements[i].value;
+                        m_achievements[i].value = l_saved.value;
                     }
 
-                    m_achievements[i].completed = MEProfile.Achievements[i].completed;
-                    m_achievements[i].serverSync = MEProfile.Achievements[i].serverSync;
+                    m_achievements[i].completed = l_saved.completed;
+                    m_achievements[i].serverSync = l_saved.serverSync;
                 }
             }
         }
@@ -352,8 +352,7 @@ public class MEAchievementsManager : MonoBehaviour {
         Texture pic = null;
 
         if (a_completedFirst) {
-            // Sorting reorders m_achievements itself, which changes the index order Reload matches
-            // saved entries against.
+            // Sorting reorders m_achievements itself; Reload matches saved entries by id.
             m_achievements.Sort(MEAchievement.SortCompare);
         }
 

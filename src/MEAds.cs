@@ -386,7 +386,7 @@ public class MEAds : MonoBehaviour {
 	public void HandleTapPointsEarned(int points)
 	{
 		MEConsole.Log("C#: CurrencyEarned: " + points);
-		MEMoney.Instance.AddMoney(points, false);
+		MEMoney.Instance.AddMoney(points, Main1000e.m_guestMode);
 		MEMenu.AddPopup("Tapjoy", "Vous avez gagne "+points+" credits", MEPopupType.Notif); 
 	}
 	

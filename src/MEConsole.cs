@@ -177,7 +177,7 @@ public class MEConsole : MonoBehaviour
             // A zero position marks no previous pointer sample, so the drag delta is skipped.
             if (MEInput.OldPointerInputs.position != Vector2.zero)
             {
-                if (m_consoleDisplay.Contains(MEInput.OldPointerInputs.position))
+                if (m_consoleDisplay.Contains(MEInput.OldPointerInputs.guiPosition))
                 {
                     // Dragging scrolls by the pointer's vertical movement, since the scroll view
                     // does not scroll by touch.

@@ -296,7 +296,7 @@ public class MEGUIElement
                     // A mouse drag inside the slideshow moves it by the horizontal pointer delta;
                     // a zero old position is treated as no previous pointer sample.
                     if (Event.current.isMouse && Event.current.type == EventType.MouseDrag &&
-                        MEInput.OldPointerInputs.position != Vector2.zero && a_rect.Contains(MEInput.OldPointerInputs.position))
+                        MEInput.OldPointerInputs.position != Vector2.zero && a_rect.Contains(MEInput.OldPointerInputs.guiPosition))
                     {
                         scroll.x -= (MEInput.CurPointerInputs.position - MEInput.OldPointerInputs.position).x;                            
                     }
@@ -598,8 +598,9 @@ public class MEGUIElement
 
                         // The placeholder shows only while the text is empty, a default message
                         // exists, and the field does not have focus. Otherwise the live text is
-                        // edited.
-                        var l_value = GUI.TextField(l_rect, ((text.Length > 0 || m_default_msg.Length <= 0) || GUI.GetNameOfFocusedControl() == name) ? GetDynamicTextValue(true) : METext.GetText(m_default_msg), maxLength, style);
+                        // edited; only that is the field's value.
+                        bool l_typed = (text.Length > 0 || m_default_msg.Length <= 0) || GUI.GetNameOfFocusedControl() == name;
+                        var l_value = GUI.TextField(l_rect, l_typed ? GetDynamicTextValue(true) : METext.GetText(m_default_msg), maxLength, style);
                         
                         
                         if(a_disableForSelectBox) 
@@ -609,7 +610,7 @@ public class MEGUIElement
 
                         // Typed text is written back to every TEXT modifier bound to a property,
                         // so the bound value follows the field.
-                        if (!l_value.Equals(text))
+                        if (l_typed && !l_value.Equals(text))
                         {
                             text = l_value;
                             foreach (MEModifier mod in modifiers)
@@ -720,9 +721,10 @@ public class MEGUIElement
                         GUI.enabled = false;
                         }
                      
-                        var l_value = GUI.TextArea(a_rect, ((text.Length > 0 || m_default_msg.Length <= 0) || GUI.GetNameOfFocusedControl() == name) ? GetDynamicTextValue() : METext.GetText(m_default_msg), maxLength, style);
+                        bool l_typed = (text.Length > 0 || m_default_msg.Length <= 0) || GUI.GetNameOfFocusedControl() == name;
+                        var l_value = GUI.TextArea(a_rect, l_typed ? GetDynamicTextValue() : METext.GetText(m_default_msg), maxLength, style);
 
-                        if (l_value != text)
+                        if (l_typed && l_value != text)
                         {
                             text = l_value;
                             foreach (MEModifier mod in modifiers)

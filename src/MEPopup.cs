@@ -225,13 +225,13 @@ public struct MEPopup
                 GUILayout.BeginHorizontal();
                 if (GUILayout.Button(buttonText1, MEMenu.GUISkin.GetStyle("backbutton")) && MEMenu.IsReady)
                 {
-                    MEMenu.ClosePopup(this, false);
+                    MEMenu.ClosePopup(this, true);
                 }
                 else if (type == MEPopupType.Confirm)
                 {
                     if (GUILayout.Button(buttonText2) && MEMenu.IsReady)
                     {
-                        MEMenu.ClosePopup(this, true);
+                        MEMenu.ClosePopup(this, false);
                     }
                     else
                     {

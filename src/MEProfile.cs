@@ -162,6 +162,7 @@ public class MEProfile : MonoBehaviour
 		}
 
 		// update connexion
+		m_data[PROFILE_DATA_t.LASTCONNECT] = System.DateTime.Today.ToShortDateString();
 		PlayerPrefs.SetString("PROFILE_" + PROFILE_DATA_t.LASTCONNECT.ToString(), System.DateTime.Today.ToShortDateString());
 
 

@@ -121,9 +121,8 @@ public class MEQuizz : MonoBehaviour
 
 	/// <summary>
 	/// Returns null when nothing matches, otherwise at most a_number questions. A question passes
-	/// when it has no author, or when a_allowUGC is true and it matches the difficulty. With the
-	/// default a_allowUGC of false, only questions with no author are returned, whatever their
-	/// difficulty.
+	/// when it matches the difficulty and either has no author or a_allowUGC is true. With the
+	/// default a_allowUGC of false, only questions with no author are returned.
 	/// </summary>
 	public static List<MEQuestion> FindQuestions(List<MEQuestion> a_questions, int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)), MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
 	{
@@ -131,7 +130,7 @@ public class MEQuizz : MonoBehaviour
 
 		delegate(MEQuestion a_question)
 			{
-				return (a_question.IsDifficulty(a_difficulty) && a_allowUGC) || a_question.author==string.Empty;
+				return a_question.IsDifficulty(a_difficulty) && (a_allowUGC || a_question.author==string.Empty);
 			}
 
 		);
@@ -529,8 +528,8 @@ public class MEQuizz : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the whole game. It logs the result, pays guest players, and otherwise sends stats and
-	/// calls the end callback.
+	/// Ends the whole game. It logs the result, pays guest players and ends their stats session,
+	/// and otherwise sends stats and calls the end callback.
 	/// </summary>
 	public void CloseQuizz(QUIZZ_PLAYER_ACTIONS a_forceState = QUIZZ_PLAYER_ACTIONS.NONE)
 	{
@@ -597,6 +596,7 @@ public class MEQuizz : MonoBehaviour
 			// The score is added as a number. GetScorePoint always returns an integer string, so
 			// this parse succeeds.
 			MEMoney.Instance.AddMoney(int.Parse(GetScorePoint()), true);
+			MEStats<GameStats>.Instance.getGameStatsConf().endGameSession();
 		}
 		else
 		{

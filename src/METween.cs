@@ -152,6 +152,8 @@ public class METween
 	        // and end values are used.
 	        if (m_curve != null)
 	        {
+	            // The curve is evaluated at the elapsed time in its own seconds.
+	            time *= m_duration;
 	            if (m_reverse)
 	                time = m_duration - time;
 	

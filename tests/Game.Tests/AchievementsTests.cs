@@ -106,7 +106,9 @@ public class AchievementsTests
 			Find(1).value = 3;
 			Find(2).value = 2;
 			Find(4).completed = true;
+			GuiProbe.Draw(() => MEAchievementsManager.Instance.OnGUIAchievementList(new Rect(0, 0, 600, 2000), true));
 			MEAchievementsManager.Instance.Save();
+			Assert.Equal(2, Find(2).value);
 
 			EngineLoop.Reset();
 			StartLoggedIn(l_server);

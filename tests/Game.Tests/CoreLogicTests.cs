@@ -220,6 +220,12 @@ public class CoreLogicTests
 		Assert.Equal(0f, l_reversed.Value);
 		Assert.True(l_tween.IsFinished);
 
+		// A 2 s curve plays over its own 2 s, forwards and backwards.
+		AnimationCurve l_long = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(2f, 8f));
+		METween l_slow = new METween(l_long), l_slowReversed = new METween(l_long, true);
+		EngineLoop.RunFor(0.5f);
+		Assert.Equal((2f, 6f), (l_slow.Value, l_slowReversed.Value));
+
 		// A curve with a single key is refused: nothing to animate, finished at once.
 		METween l_bad = new METween(new AnimationCurve(new Keyframe(0f, 5f)));
 		Assert.True(l_bad.IsFinished);
@@ -278,8 +284,9 @@ public class CoreLogicTests
 		MEQuestion l_hardLocal = Question(string.Empty, MEQuestion.DIFFICULTY_t.HARD, 3, 1, 0, 0);
 		List<MEQuestion> l_pool = new List<MEQuestion> { l_easyUgc, l_hardUgc, l_hardLocal };
 
-		Assert.Equal(new[] { l_easyUgc, l_hardLocal }, MEQuizz.FindQuestions(l_pool, 5, MEQuestion.DIFFICULTY_t.EASY, MEQuestion.SORTMODE_t.NEW, true));
-		Assert.Equal(new[] { l_hardLocal }, MEQuizz.FindQuestions(l_pool, 5, MEQuestion.DIFFICULTY_t.EASY, MEQuestion.SORTMODE_t.NEW, false));
+		Assert.Equal(new[] { l_easyUgc }, MEQuizz.FindQuestions(l_pool, 5, MEQuestion.DIFFICULTY_t.EASY, MEQuestion.SORTMODE_t.NEW, true));
+		Assert.Null(MEQuizz.FindQuestions(l_pool, 5, MEQuestion.DIFFICULTY_t.EASY, MEQuestion.SORTMODE_t.NEW, false));
+		Assert.Equal(new[] { l_hardLocal }, MEQuizz.FindQuestions(l_pool, 5, MEQuestion.DIFFICULTY_t.HARD, MEQuestion.SORTMODE_t.NEW, false));
 		Assert.Null(MEQuizz.FindQuestions(new List<MEQuestion> { l_easyUgc }, 1, MEQuestion.DIFFICULTY_t.HARD, MEQuestion.SORTMODE_t.NEW, true));
 	}
 

@@ -123,7 +123,14 @@ public class FrameworkTests
 		}
 		Assert.Equal("[Test] both", l_debugLog.ToString().Trim());
 		EngineLoop.RunFor(0.3f);
-		TestGame.Control("[Test] console only");
+		float l_top = TestGame.Control("[Test] console only").Rect.y;
+
+		// A drag upwards in the console's display (the lower half) scrolls it.
+		EngineLoop.MouseDown(500, 700);
+		EngineLoop.MouseMove(500, 600);
+		EngineLoop.MouseUp(500, 600);
+		EngineLoop.Step();
+		Assert.Equal(l_top - 100f, TestGame.Control("[Test] console only").Rect.y);
 	}
 
 	[Fact]
@@ -152,6 +159,7 @@ public class FrameworkTests
 		l_map.setCurrentRegionCalibrate();
 		Assert.Equal((int)FranceRegion.REGION_ILE_DE_FRANCE, l_map.getCurrentRegion());
 		Assert.Equal(10, l_map.getCurrentRegionCalibrate());
+		Assert.Equal("Île-de-France", l_map.getCurrentRegionName());
 		Assert.Equal("region_ile_de_france", l_map.getCurrentRegionTexture().name);
 		Assert.Equal("france", l_map.getCurrentBgTexture().name);
 		Assert.Same(l_map.getCurrentRegionTexture(), l_map.getCurrentMetropoleBgTexture());

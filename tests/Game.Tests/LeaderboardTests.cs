@@ -63,6 +63,9 @@ public class LeaderboardTests
 		Assert.Contains("|Île-de-France|1-Ivan Idf|Languedoc-Roussillon|", l_regions);
 		Assert.EndsWith("|PACA|Soyez le premier|Collectivités d'outre-mer|1-Rene Reunion|Rhône-Alpes|1-Rhea Rhone", l_regions);
 		Assert.Equal(27, l_regions.Split('|').Count(FranceRegionMap.m_instance.getListOfRegion().Contains));
+		// Reopened, the board is loaded afresh.
+		Add(l_server, 27, "Cora Corse", (int)FranceRegion.REGION_CORSE, 1);
+		Assert.Contains("|Corse|1-Cora Corse|Franche-Comté|", Show(l_board, STATE_CURRENT_LEADERBOARD.LEADERBOARD_REGION, "Rhône-Alpes"));
 
 		// Friends: the player and the friends using the app, ranked; the player is not pinned twice.
 		MEFacebook.Instance.Login(null, null);

@@ -314,6 +314,25 @@ public class MenuTests
 		Assert.Equal(-200f, TestGame.Control("Row 0").Rect.y);
 	}
 
+	[Fact]
+	public void SlideshowFollowsADragInsideIt()
+	{
+		TestGame.Reset();
+		MEGUIElement l_show = Scene.Element(ELEMENT_TYPE_t.DIAPOSITIVE, "Album", 100, 100, 400, 200);
+		l_show.diapositives.Add(new Texture2D(4, 4) { name = "Un" });
+		l_show.diapositives.Add(new Texture2D(4, 4) { name = "Deux" });
+		// The two slides' width, which nothing in the scripts sets.
+		typeof(MEGUIElement).GetField("scrollRect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(l_show, new Rect(0, 0, 800, 200));
+		MEMenu.GotoPage(Scene.Page("Album", l_show));
+		EngineLoop.Frame();
+
+		EngineLoop.MouseDown(400, 200);
+		EngineLoop.MouseMove(150, 200);
+		EngineLoop.MouseUp(150, 200);
+		EngineLoop.Frames(20);
+		Assert.Equal(100f, TestGame.Control("Deux").Rect.x);
+	}
+
 	static MEGUIElement Field(ELEMENT_TYPE_t a_type, string a_name, float a_y)
 	{
 		MEGUIElement l_field = Scene.Element(a_type, a_name, 10, a_y);
@@ -334,6 +353,7 @@ public class MenuTests
 		TestGame.Reset();
 		MEGUIElement l_mail = Field(ELEMENT_TYPE_t.TEXTFIELD, "MAIL", 10);
 		l_mail.requiredFieldForm = true;
+		l_mail.m_default_msg = "Votre adresse";
 		MEGUIElement l_password = Field(ELEMENT_TYPE_t.PASSWORDFIELD, "PASSWORD", 60);
 		MEGUIElement l_again = Field(ELEMENT_TYPE_t.PASSWORDFIELD, "PASSWORD_AGAIN", 110);
 		MEAction l_update = new MEAction { component = MEProfile.Instance, method = typeof(MEProfile).GetMethod("UpdateProfile") };
@@ -395,11 +415,11 @@ public class MenuTests
 
 		MEMenu.AddPopup("Quitter ?", "Confirmer", MEPopupType.Confirm, Scene.Action(l_probe, "Hit"));
 		EngineLoop.Frame();
-		TestGame.Click(l_valid);
+		TestGame.Click(l_cancel);
 		Assert.Equal(0, l_probe.m_calls);
 		MEMenu.AddPopup("Quitter ?", "Confirmer", MEPopupType.Confirm, Scene.Action(l_probe, "Hit"));
 		EngineLoop.Frame();
-		TestGame.Click(l_cancel);
+		TestGame.Click(l_valid);
 		Assert.Equal(1, l_probe.m_calls);
 		Assert.Equal(MENU_STATUS_t.ACTIVE, MEMenu.Status);
 

@@ -67,6 +67,15 @@ public class PurchaseAdsTests
 			TapjoyPlugin.EarnTapPoints(25);
 			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 625));
 			Assert.Equal("Vous avez gagne 25 credits", MEMenu.GetPopup("Tapjoy").text.text);
+
+			// A guest's paid credits and points are kept on the device.
+			MEAbstractConnection.Logout(true);
+			MEProfile.Money = 30;
+			MEInAppPurchase.PayNextPurchaseForTest();
+			TestGame.Click("credits_100");
+			TapjoyPlugin.EarnTapPoints(15);
+			EngineLoop.Frames(3);
+			Assert.Equal(145, MEProfile.Money);
 		}
 		finally
 		{

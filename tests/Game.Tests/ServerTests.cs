@@ -140,7 +140,7 @@ public class ServerTests
 		Assert.Equal("pp", l_player.Infos["pseudo"]);
 
 		// propose question: four answers, the profile's region; any other count sends nothing.
-		MEProfile.SetCustom("region", "11");
+		MEProfile.Region = "11";
 		List<string> l_answers = new List<string> { "Rennes", "Brest", "Nantes", "Vannes" };
 		Assert.Equal("ok", Ask((ok, ko) => HttpRequests.AddQuestion("Préfecture de Bretagne ?", l_answers, "2", ok, ko)));
 		Dictionary<string, string> l_proposed = l_server.ProposedQuestions.Single();

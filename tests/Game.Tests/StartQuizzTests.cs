@@ -61,9 +61,11 @@ public class StartQuizzTests
 		Assert.True(Main1000e.m_guestMode);
 		Assert.NotNull(GameObject.Find("MEQuizz").GetComponent<MEQuizz>().m_textAsset);
 
+		PlayerPrefs.SetString("PROFILE_LASTCONNECT", "01/01/2000");
 		EngineLoop.Reset();
 		TestGame.Start();
 		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.LOADED, MEProfile.Status);
+		Assert.Equal(DateTime.Today.ToShortDateString(), MEProfile.LastConnexion);
 
 		TestGame.Click("o");
 		Rect l_input = EngineLoop.LastControls.First(a_control => a_control.Kind == "TextField").Rect;
@@ -253,9 +255,15 @@ public class StartQuizzTests
 		{
 			GameServer.Player l_player = AddPlayer(l_server);
 			TestGame.Start(l_server);
+			MEQuizz l_quizz = TestGame.Quizz();
+			// A guest game first, in another region: its stats session ends with it.
+			MEProfile.Money = 10;
+			l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
+			l_quizz.StartQuizz();
+			PlaySequence(l_quizz, 0);
 			LogIn();
 			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 100, 20));
-			MEQuizz l_quizz = TestGame.Quizz();
+			l_quizz.SetRegion(FranceRegion.REGION_ILE_DE_FRANCE);
 			int l_ends = 0;
 			l_quizz.SetEndQuizzCB(() => l_ends++);
 
@@ -266,7 +274,7 @@ public class StartQuizzTests
 			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 110, 20));
 			Assert.Equal(1, l_player.Games);
 			Dictionary<string, string> l_stats = MEStats<GameStats>.Instance.getGameStatsConf().getParamsToSend();
-			Assert.Equal("3", l_stats["nb_questions"]);
+			Assert.Equal(("11", "3"), (l_stats["region_id"], l_stats["nb_questions"]));
 			Assert.Equal(new[] { "1", "0", "0" }, new[] { l_stats["stat_question_isgood_0"], l_stats["stat_question_isgood_1"], l_stats["stat_question_isgood_2"] });
 		}
 		finally
