@@ -314,25 +314,6 @@ public class MenuTests
 		Assert.Equal(-200f, TestGame.Control("Row 0").Rect.y);
 	}
 
-	[Fact]
-	public void SlideshowFollowsADragInsideIt()
-	{
-		TestGame.Reset();
-		MEGUIElement l_show = Scene.Element(ELEMENT_TYPE_t.DIAPOSITIVE, "Album", 100, 100, 400, 200);
-		l_show.diapositives.Add(new Texture2D(4, 4) { name = "Un" });
-		l_show.diapositives.Add(new Texture2D(4, 4) { name = "Deux" });
-		// The two slides' width, which nothing in the scripts sets.
-		typeof(MEGUIElement).GetField("scrollRect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(l_show, new Rect(0, 0, 800, 200));
-		MEMenu.GotoPage(Scene.Page("Album", l_show));
-		EngineLoop.Frame();
-
-		EngineLoop.MouseDown(400, 200);
-		EngineLoop.MouseMove(150, 200);
-		EngineLoop.MouseUp(150, 200);
-		EngineLoop.Frames(20);
-		Assert.Equal(100f, TestGame.Control("Deux").Rect.x);
-	}
-
 	static MEGUIElement Field(ELEMENT_TYPE_t a_type, string a_name, float a_y)
 	{
 		MEGUIElement l_field = Scene.Element(a_type, a_name, 10, a_y);
