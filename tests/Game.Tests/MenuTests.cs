@@ -335,6 +335,7 @@ public class MenuTests
 		TestGame.Reset();
 		MEGUIElement l_mail = Field(ELEMENT_TYPE_t.TEXTFIELD, "MAIL", 10);
 		l_mail.requiredFieldForm = true;
+		l_mail.m_default_msg = "Votre adresse";
 		MEGUIElement l_password = Field(ELEMENT_TYPE_t.PASSWORDFIELD, "PASSWORD", 60);
 		MEGUIElement l_again = Field(ELEMENT_TYPE_t.PASSWORDFIELD, "PASSWORD_AGAIN", 110);
 		MEAction l_update = new MEAction { component = MEProfile.Instance, method = typeof(MEProfile).GetMethod("UpdateProfile") };
@@ -397,11 +398,11 @@ public class MenuTests
 
 		MEMenu.AddPopup("Quitter ?", "Confirmer", MEPopupType.Confirm, Scene.Action(l_probe, "Hit"));
 		EngineLoop.Frame();
-		TestGame.Click(l_valid);
+		TestGame.Click(l_cancel);
 		Assert.Equal(0, l_probe.m_calls);
 		MEMenu.AddPopup("Quitter ?", "Confirmer", MEPopupType.Confirm, Scene.Action(l_probe, "Hit"));
 		EngineLoop.Frame();
-		TestGame.Click(l_cancel);
+		TestGame.Click(l_valid);
 		Assert.Equal(1, l_probe.m_calls);
 		Assert.Equal(MENU_STATUS_t.ACTIVE, MEMenu.Status);
 
