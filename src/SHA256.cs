@@ -121,7 +121,7 @@ public class SHA256 : MonoBehaviour {
 		while (nbOf0 < 0) {
 			nbOf0 += 512;
 		}
-		Debug.Log ("message.Length + ((nbOf0 + 1) / 8) + 8 " + (message.Length + ((nbOf0 + 1) / 8) + 8));
+		Debug.Log ("message.Length + (nbOf0 / 8) + 8 " + (message.Length + (nbOf0 / 8) + 8));
 
 		// The buffer holds the message, the 1 bit and the zero bits, and 8 length bytes; e.g.
 		// 3 + (423 + 1) / 8 + 8 = 64 bytes.
