@@ -22,11 +22,6 @@ public class MEMovieClip : MonoBehaviour
     private SpriteAnimation m_current = null;
     private float m_startTime = 0f;
 
-    public string AnimationName
-    {
-        get { return m_current != null ? m_current.name : string.Empty; }
-    }
-
     /// <summary>
     /// Switches to the animation named a_name; the same animation keeps running from where it is.
     /// </summary>

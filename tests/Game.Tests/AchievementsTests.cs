@@ -25,21 +25,6 @@ public class AchievementsTests
 		}
 	}
 
-	/// <summary>
-	/// Starts the game and logs in through Facebook, as a player would; the server makes the account.
-	/// </summary>
-	internal static GameServer.Player StartLoggedIn(GameServer a_server)
-	{
-		TestGame.Start(a_server);
-		Main1000e.LoginFB();
-		Assert.True(EngineLoop.RunUntil(() => MEProfile.id != string.Empty));
-		EngineLoop.Frames(2);
-		lock (a_server)
-		{
-			return a_server.Players[int.Parse(MEProfile.id)];
-		}
-	}
-
 	static MEAchievement Find(int a_id)
 	{
 		return MEAchievementsManager.Instance.m_achievements.Find(a_achievement => a_achievement.id == a_id);
@@ -61,7 +46,9 @@ public class AchievementsTests
 		GameServer l_server = TestGame.StartServer();
 		try
 		{
-			GameServer.Player l_player = StartLoggedIn(l_server);
+			GameServer.Player l_player = TestGame.AddPlayer(l_server);
+			TestGame.Start(l_server);
+			TestGame.LogIn();
 			MEAchievement l_historian = Find(1), l_streak = Find(2);
 
 			MELogs.Log("QUIZZ_ANSWER_CORRECT", 3);
@@ -102,14 +89,17 @@ public class AchievementsTests
 		GameServer l_server = TestGame.StartServer();
 		try
 		{
-			GameServer.Player l_player = StartLoggedIn(l_server);
+			GameServer.Player l_player = TestGame.AddPlayer(l_server);
+			TestGame.Start(l_server);
+			TestGame.LogIn();
 			Find(1).value = 3;
 			Find(2).value = 2;
 			Find(4).completed = true;
 			MEAchievementsManager.Instance.Save();
 
 			EngineLoop.Reset();
-			StartLoggedIn(l_server);
+			TestGame.Start(l_server);
+			TestGame.LogIn();
 			Assert.Equal(0, Find(1).value);
 			Find(2).value = 4;
 			EngineLoop.InternetReachability = NetworkReachability.NotReachable;

@@ -44,11 +44,11 @@ public class AvatarSoundTests
 		GameServer l_server = TestGame.StartServer();
 		try
 		{
-			GameServer.Player l_player = StartQuizzTests.AddPlayer(l_server);
+			GameServer.Player l_player = TestGame.AddPlayer(l_server);
 			Dictionary<string, string> l_prefs = Prefs("2", "1", "2", "3", "4", "hat:hat1", "hair:hair2", "eyes:eyes0", "nose:nose0", "mouth:mouth0", "head:head0", "body:body1", "legs:legs0");
 			l_player.Avatar = l_prefs;
 			TestGame.Start(l_server);
-			StartQuizzTests.LogIn();
+			TestGame.LogIn();
 			WaitAvatar(MEAvatarCState.MEAVATC_LOADED);
 			MEBundle l_bundle = MEBundleManager.Instance.m_assetBundles.Single();
 			Assert.True(l_bundle.IsLoaded);
@@ -83,10 +83,10 @@ public class AvatarSoundTests
 		GameServer l_server = TestGame.StartServer();
 		try
 		{
-			GameServer.Player l_player = StartQuizzTests.AddPlayer(l_server);
+			GameServer.Player l_player = TestGame.AddPlayer(l_server);
 			TestGame.Start(l_server);
 			MEProfile.Avatar = "2,1,0,0,2";
-			StartQuizzTests.LogIn();
+			TestGame.LogIn();
 			WaitAvatar(MEAvatarCState.MEAVATC_LOADED);
 			Assert.Equal(MEAvatarSex.MEAVAT_WOMAN, MEAvatarCreation.m_Avatar.m_current_sexe);
 			Assert.Equal("2,1,0,0,2;0,hat0;1,hair2;3,eyes0;4,nose0;6,mouth0;7,head0;8,body1;9,legs0;11,robe0", MEProfile.Avatar);

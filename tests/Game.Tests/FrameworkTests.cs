@@ -109,19 +109,12 @@ public class FrameworkTests
 		Command("Hit");
 		Assert.Equal(1, l_probe.m_calls);
 
-		TextWriter l_stdout = Console.Out;
-		StringWriter l_debugLog = new StringWriter();
-		Console.SetOut(l_debugLog);
-		try
+		string l_debugLog = TestGame.StandardOutput(() =>
 		{
 			MEConsole.Log("[Test] both", true);
 			MEConsole.Log("[Test] console only");
-		}
-		finally
-		{
-			Console.SetOut(l_stdout);
-		}
-		Assert.Equal("[Test] both", l_debugLog.ToString().Trim());
+		});
+		Assert.Equal("[Test] both", l_debugLog.Trim());
 		EngineLoop.RunFor(0.3f);
 		TestGame.Control("[Test] console only");
 	}
@@ -216,7 +209,6 @@ public class FrameworkTests
 		Collider l_ground = new GameObject("Ground").AddComponent<BoxCollider>();
 		l_object.SendMessage("OnCollisionEnter", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, Vector3.up) }));
 		EngineLoop.Frames(2);
-		Assert.Equal("IDLE", l_clip.AnimationName);
 		TestGame.Control("IDLE_0");
 		EngineLoop.RunFor(0.25f);
 		TestGame.Control("IDLE_1");
@@ -224,7 +216,7 @@ public class FrameworkTests
 		EngineLoop.KeyDown(KeyCode.LeftControl);
 		EngineLoop.KeyDown(KeyCode.RightArrow);
 		EngineLoop.Frames(3);
-		Assert.Equal("RUN", l_clip.AnimationName);
+		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "RUN_0");
 		Assert.True(l_clip.m_mirrorH);
 		Assert.Equal(Color.green, l_object.GetComponent<Renderer>().material.color);
 		EngineLoop.KeyUp(KeyCode.RightArrow);
@@ -234,9 +226,9 @@ public class FrameworkTests
 
 		EngineLoop.PressKey(KeyCode.Space);
 		EngineLoop.Frames(2);
-		Assert.Equal("JUMP", l_clip.AnimationName);
+		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "JUMP_0");
 		l_object.SendMessage("OnCollisionStay", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, new Vector3(-1, 0, 0)) }));
 		EngineLoop.Frames(2);
-		Assert.Equal("WALL", l_clip.AnimationName);
+		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "WALL_0");
 	}
 }

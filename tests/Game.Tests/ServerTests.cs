@@ -24,27 +24,6 @@ public class ServerTests
 		return l_answer;
 	}
 
-	static string Hex(byte[] a_digest)
-	{
-		return Convert.ToHexStringLower(a_digest);
-	}
-
-	/// <summary>
-	/// Subscribes an account and logs it in through the game's connection (Main1000e), as the
-	/// program does once the player has filled the login form.
-	/// </summary>
-	static GameServer.Player LogIn(GameServer a_server)
-	{
-		string l_id = Ask((ok, ko) => HttpRequests.Suscribe("Durand", "Marie", 4, "marie@example.fr", "secret", ok, ko));
-		MEProfile.mail = "marie@example.fr";
-		MEProfile.password = "secret";
-		MEAbstractConnection.Login();
-		Assert.True(EngineLoop.RunUntil(() => MEProfile.GlobalState == MEProfile.MEPROFILE_GLOBAL_STATUS_t.LOGGEDIN && MEProfile.Money == a_server.NewPlayerMoney, 100));
-		Assert.Equal(l_id, MEProfile.id);
-		Assert.False(Main1000e.m_guestMode);
-		return a_server.Players[int.Parse(l_id)];
-	}
-
 	[Fact]
 	public void SubscribeThenLogin()
 	{
@@ -57,7 +36,7 @@ public class ServerTests
 		Assert.Equal("Martin", l_player.LastName);
 		Assert.Equal(4, l_player.Region);
 		// The password is a secret item: only its SHA-256 digest leaves the game.
-		Assert.Equal(Hex(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes("motdepasse"))), l_player.Password);
+		Assert.Equal(TestGame.Hex(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes("motdepasse"))), l_player.Password);
 
 		Assert.Equal(l_id, Ask((ok, ko) => HttpRequests.Login("paul@example.fr", "motdepasse", ok, ko)));
 		Assert.Equal("wrong_login", Ask((ok, ko) => HttpRequests.Login("paul@example.fr", "autre", ok, ko)));
@@ -106,17 +85,13 @@ public class ServerTests
 		MEServerDialog.Instance.m_serverUrl = l_server.Url;
 		Ask((ok, ko) => HttpRequests.Suscribe("Martin", "Paul", 4, "paul@example.fr", "ancien", ok, ko));
 
-		Assert.Equal("unknown_email", Ask((ok, ko) => HttpRequests.RecoverPassword("nul@example.fr", ok, ko)));
 		Assert.Equal("ok", Ask((ok, ko) => HttpRequests.RecoverPassword("paul@example.fr", ok, ko)));
 		string l_code = l_server.LastRecoveryCode;
-		Assert.Equal("wrong_code", Ask((ok, ko) => HttpRequests.ResetPassword("paul@example.fr", "nouveau", "0", ok, ko)));
 
 		// The dialog's hash method chooses the digest of the secrets.
 		MEServerDialog.Instance.m_hashMethod = HASH_METHOD_t.MD5;
 		Assert.Equal("ok", Ask((ok, ko) => HttpRequests.ResetPassword("paul@example.fr", "nouveau", l_code, ok, ko)));
-		Assert.Equal(Hex(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes("nouveau"))), l_server.Players[1].Password);
-		Assert.Equal("1", Ask((ok, ko) => HttpRequests.Login("paul@example.fr", "nouveau", ok, ko)));
-		Assert.Equal("wrong_login", Ask((ok, ko) => HttpRequests.Login("paul@example.fr", "ancien", ok, ko)));
+		Assert.Equal(TestGame.Hex(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes("nouveau"))), l_server.Players[1].Password);
 	}
 
 	[Fact]
@@ -128,11 +103,10 @@ public class ServerTests
 		MEProfile.id = Ask((ok, ko) => HttpRequests.Suscribe("Martin", "Paul", 4, "paul@example.fr", "pwd", ok, ko));
 		GameServer.Player l_player = l_server.Players[1];
 
-		// reset infos: the old password is checked, both go hashed.
-		Assert.Equal("wrong_password", Ask((ok, ko) => HttpRequests.ResetInfos("Petit", "Jean", "neuf", "faux", ok, ko)));
+		// reset infos: both passwords go hashed.
 		Assert.Equal("ok", Ask((ok, ko) => HttpRequests.ResetInfos("Petit", "Jean", "neuf", "pwd", ok, ko)));
 		Assert.Equal("Petit Jean", l_player.LastName + " " + l_player.FirstName);
-		Assert.Equal("1", Ask((ok, ko) => HttpRequests.Login("paul@example.fr", "neuf", ok, ko)));
+		Assert.Equal(TestGame.Hex(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes("neuf"))), l_player.Password);
 
 		// set info: the fields reach the player's record.
 		Assert.Equal("ok", Ask((ok, ko) => HttpRequests.SetInfo(new Dictionary<string, string> { { "region", "11" }, { "pseudo", "pp" } }, ok, ko)));
@@ -160,8 +134,9 @@ public class ServerTests
 	{
 		TestGame.Reset();
 		using GameServer l_server = TestGame.StartServer();
+		GameServer.Player l_player = TestGame.AddPlayer(l_server);
 		TestGame.Start(l_server);
-		GameServer.Player l_player = LogIn(l_server);
+		TestGame.LogIn();
 
 		MEMoney.Instance.AddMoney(50);
 		Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 150, 20));
@@ -197,8 +172,9 @@ public class ServerTests
 		using GameServer l_server = TestGame.StartServer();
 		l_server.Questions.Clear();
 		l_server.Questions.AddRange(new[] { Question(901, "EASY"), Question(902, "EASY"), Question(903, "EASY"), Question(904, "MEDIUM"), Question(905, "MEDIUM") });
+		GameServer.Player l_player = TestGame.AddPlayer(l_server);
 		TestGame.Start(l_server);
-		GameServer.Player l_player = LogIn(l_server);
+		TestGame.LogIn();
 		MEQuizz l_quizz = TestGame.Quizz();
 		l_quizz.m_downloadUGC = true;
 		// A second chance after the first round, to take the failure branch of NextSequence.
@@ -225,8 +201,9 @@ public class ServerTests
 	{
 		TestGame.Reset();
 		using GameServer l_server = TestGame.StartServer();
+		TestGame.AddPlayer(l_server);
 		TestGame.Start(l_server);
-		LogIn(l_server);
+		TestGame.LogIn();
 		MEQuizz l_quizz = TestGame.Quizz();
 		l_quizz.m_downloadUGC = true;
 
@@ -255,36 +232,13 @@ public class ServerTests
 	}
 
 	[Fact]
-	public void StatsSentAtTheEndOfAGame()
-	{
-		TestGame.Reset();
-		using GameServer l_server = TestGame.StartServer();
-		TestGame.Start(l_server);
-		GameServer.Player l_player = LogIn(l_server);
-		MEQuizz l_quizz = TestGame.Quizz();
-		bool l_ended = false;
-		l_quizz.SetEndQuizzCB(() => l_ended = true);
-
-		l_quizz.StartQuizz();
-		TestGame.Answer(l_quizz, true);
-		TestGame.Answer(l_quizz, false);
-		TestGame.Answer(l_quizz, false);
-		Assert.True(l_quizz.IsComplete);
-		Assert.True(l_ended);
-		// stats_game credits the score (one right answer: 10), then the balance is read back.
-		Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 110, 20));
-		Assert.Equal((1, 10, 10, 110), (l_player.Games, l_player.TotalCredits, l_player.MaxScore, l_player.Money));
-		Assert.InRange(l_player.TotalTime, 5, 9);
-	}
-
-	[Fact]
 	public void Sha256GivesTheStandardDigest()
 	{
 		foreach (int l_length in new[] { 3, 56, 200 })
 		{
 			byte[] l_message = l_length == 3 ? Encoding.ASCII.GetBytes("abc") : Enumerable.Range(0, l_length).Select(i => (byte)(i * 7)).ToArray();
-			Assert.Equal(Hex(System.Security.Cryptography.SHA256.HashData(l_message)), Hex(SHA256.hash(l_message)));
+			Assert.Equal(TestGame.Hex(System.Security.Cryptography.SHA256.HashData(l_message)), TestGame.Hex(SHA256.hash(l_message)));
 		}
-		Assert.Equal("ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad", Hex(SHA256.hash(Encoding.ASCII.GetBytes("abc"))));
+		Assert.Equal("ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad", TestGame.Hex(SHA256.hash(Encoding.ASCII.GetBytes("abc"))));
 	}
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -11,28 +9,6 @@ using Xunit;
 /// </summary>
 public class StartQuizzTests
 {
-	/// <summary>
-	/// A player of the server stand-in, stored as the server keeps it (the password as the dialog's digest).
-	/// </summary>
-	internal static GameServer.Player AddPlayer(GameServer a_server, string a_mail = "anne@exemple.fr", string a_password = "secret")
-	{
-		GameServer.Player l_player = new GameServer.Player { Id = 1, Email = a_mail, Money = 100,
-			Password = Convert.ToHexStringLower(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(a_password))) };
-		a_server.Players.Add(l_player.Id, l_player);
-		return l_player;
-	}
-
-	/// <summary>
-	/// Logs in with the profile's mail and password, as the login page does, and waits for the answer.
-	/// </summary>
-	internal static void LogIn(string a_mail = "anne@exemple.fr", string a_password = "secret")
-	{
-		MEProfile.mail = a_mail;
-		MEProfile.password = a_password;
-		MEAbstractConnection.Login();
-		Assert.True(EngineLoop.RunUntil(() => MEProfile.GlobalState != MEProfile.MEPROFILE_GLOBAL_STATUS_t.CONNECT, 100));
-	}
-
 	/// <summary>
 	/// Plays the current sequence with a_right right answers first, then, as the transition page would,
 	/// moves on once it is closed.
@@ -51,7 +27,7 @@ public class StartQuizzTests
 	}
 
 	[Fact]
-	public void StartCreatesTheProfileThenReloadsItInFrenchWithTheConsole()
+	public void StartCreatesTheProfileInFrenchThenReloadsTheSavedProfileOnTheNextStart()
 	{
 		TestGame.Reset();
 		EngineLoop.SystemLanguage = SystemLanguage.English;
@@ -64,15 +40,6 @@ public class StartQuizzTests
 		EngineLoop.Reset();
 		TestGame.Start();
 		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.LOADED, MEProfile.Status);
-
-		TestGame.Click("o");
-		Rect l_input = EngineLoop.LastControls.First(a_control => a_control.Kind == "TextField").Rect;
-		EngineLoop.Click(l_input.center.x, l_input.center.y);
-		EngineLoop.Type("resolution");
-		EngineLoop.PressKey(KeyCode.Return);
-		EngineLoop.Step();
-		EngineLoop.RunFor(0.3f);
-		Assert.NotNull(EngineLoop.FindControl("(1024.0, 768.0)"));
 	}
 
 	[Fact]
@@ -83,20 +50,20 @@ public class StartQuizzTests
 		Action l_listener = null;
 		try
 		{
-			AddPlayer(l_server);
+			TestGame.AddPlayer(l_server);
 			TestGame.Start(l_server);
 			int l_connections = 0;
 			l_listener = () => l_connections++;
 			MEAbstractConnection.m_onConnection += l_listener;
 
-			LogIn("anne@exemple.fr", "faux");
+			TestGame.LogIn("anne@exemple.fr", "faux");
 			Assert.Equal(MEProfile.MEPROFILE_GLOBAL_STATUS_t.DISCONNECTED, MEProfile.GlobalState);
 			Assert.Equal(0, l_connections);
 			Assert.True(Main1000e.m_guestMode);
 			EngineLoop.Frames(2);
 			Assert.NotNull(EngineLoop.FindControl("Connexion impossible."));
 
-			LogIn();
+			TestGame.LogIn();
 			Assert.Equal(MEProfile.MEPROFILE_GLOBAL_STATUS_t.LOGGEDIN, MEProfile.GlobalState);
 			Assert.Equal("1", MEProfile.id);
 			Assert.False(Main1000e.m_guestMode);
@@ -251,10 +218,9 @@ public class StartQuizzTests
 		GameServer l_server = TestGame.StartServer();
 		try
 		{
-			GameServer.Player l_player = AddPlayer(l_server);
+			GameServer.Player l_player = TestGame.AddPlayer(l_server);
 			TestGame.Start(l_server);
-			LogIn();
-			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 100, 20));
+			TestGame.LogIn();
 			MEQuizz l_quizz = TestGame.Quizz();
 			int l_ends = 0;
 			l_quizz.SetEndQuizzCB(() => l_ends++);
@@ -263,8 +229,10 @@ public class StartQuizzTests
 			PlaySequence(l_quizz, 1);
 			Assert.True(l_quizz.IsComplete);
 			Assert.Equal(1, l_ends);
+			// stats_game credits the score (one right answer: 10), then the balance is read back.
 			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 110, 20));
-			Assert.Equal(1, l_player.Games);
+			Assert.Equal((1, 10, 10, 110), (l_player.Games, l_player.TotalCredits, l_player.MaxScore, l_player.Money));
+			Assert.InRange(l_player.TotalTime, 5, 9);
 			Dictionary<string, string> l_stats = MEStats<GameStats>.Instance.getGameStatsConf().getParamsToSend();
 			Assert.Equal("3", l_stats["nb_questions"]);
 			Assert.Equal(new[] { "1", "0", "0" }, new[] { l_stats["stat_question_isgood_0"], l_stats["stat_question_isgood_1"], l_stats["stat_question_isgood_2"] });

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,57 @@ public static class TestGame
 		GameServer l_server = new GameServer(GameServer.FreeLoopbackUrl(), null);
 		l_server.Start();
 		return l_server;
+	}
+
+	/// <summary>
+	/// A player of the server stand-in, stored as the server keeps it (the password as the dialog's digest).
+	/// </summary>
+	public static GameServer.Player AddPlayer(GameServer a_server, string a_mail = "anne@exemple.fr", string a_password = "secret")
+	{
+		GameServer.Player l_player = new GameServer.Player { Id = 1, Email = a_mail, Money = 100,
+			Password = Hex(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(a_password))) };
+		a_server.Players.Add(l_player.Id, l_player);
+		return l_player;
+	}
+
+	/// <summary>
+	/// Logs in with the profile's mail and password, as the login page does, and waits for the answer;
+	/// once logged in, also for the player's money, which the login reads from the server.
+	/// </summary>
+	public static void LogIn(string a_mail = "anne@exemple.fr", string a_password = "secret")
+	{
+		MEProfile.mail = a_mail;
+		MEProfile.password = a_password;
+		MEAbstractConnection.Login();
+		Assert.True(EngineLoop.RunUntil(() => MEProfile.GlobalState != MEProfile.MEPROFILE_GLOBAL_STATUS_t.CONNECT, 100));
+		Assert.True(MEProfile.GlobalState != MEProfile.MEPROFILE_GLOBAL_STATUS_t.LOGGEDIN || EngineLoop.RunUntil(() => MEProfile.Money == 100, 20));
+	}
+
+	/// <summary>
+	/// A digest as the dialog sends it and the server keeps it: lower-case hex.
+	/// </summary>
+	public static string Hex(byte[] a_digest)
+	{
+		return Convert.ToHexStringLower(a_digest);
+	}
+
+	/// <summary>
+	/// What a_calls write to standard output (Debug.Log and the SDK stand-ins' lines).
+	/// </summary>
+	public static string StandardOutput(Action a_calls)
+	{
+		TextWriter l_out = Console.Out;
+		StringWriter l_capture = new StringWriter();
+		Console.SetOut(l_capture);
+		try
+		{
+			a_calls();
+		}
+		finally
+		{
+			Console.SetOut(l_out);
+		}
+		return l_capture.ToString();
 	}
 
 	/// <summary>
