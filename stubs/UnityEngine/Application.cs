@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get { return EngineLoop.Platform; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return platform == RuntimePlatform.WindowsWebPlayer || platform == RuntimePlatform.OSXWebPlayer; } }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar); } }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
@@ -39,9 +38,6 @@ namespace UnityEngine
         public static string absoluteURL { get { return isWebPlayer ? "file://" + dataPath + "/index.html" : string.Empty; } }
         public static SystemLanguage systemLanguage { get { return EngineLoop.SystemLanguage; } }
         public static NetworkReachability internetReachability { get { return EngineLoop.InternetReachability; } }
-
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     /// <summary>Kept in persistentDataPath/playerprefs.txt ("type key value" per line, escaped), written on every change.</summary>
@@ -116,11 +112,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static string GetString(string key) { return Get(key, string.Empty); }
-        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-        public static int GetInt(string key) { return Get(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
         public static void DeleteKey(string key)
@@ -140,7 +131,6 @@ namespace UnityEngine
         readonly MultipartFormDataContent m_content = new MultipartFormDataContent();
 
         public void AddField(string fieldName, string value) { m_content.Add(new StringContent(value ?? string.Empty, Encoding.UTF8), fieldName); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
         {

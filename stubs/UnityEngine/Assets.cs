@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         readonly TextureFormat m_format;
         Color[] m_pixels;
-        internal Color[] m_applied;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
@@ -49,12 +48,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Hands the pixels over as the texture's drawn state.</summary>
-        public void Apply() { m_applied = (Color[])m_pixels.Clone(); }
+        /// <summary>Nothing is rendered: there is no drawn state to hand the pixels over to.</summary>
+        public void Apply() { }
 
         public byte[] EncodeToPNG() { return Images.EncodePng(m_width, m_height, m_pixels, m_format != TextureFormat.RGB24); }
 
-        /// <summary>Takes the size of a PNG or JPEG image; its pixels are left blank.</summary>
+        /// <summary>Takes the size of a PNG image; its pixels are left blank.</summary>
         public bool LoadImage(byte[] data)
         {
             int l_w, l_h;
@@ -71,7 +70,6 @@ namespace UnityEngine
         readonly byte[] m_bytes;
 
         internal TextAsset(byte[] a_bytes) { m_bytes = a_bytes; }
-        public byte[] bytes { get { return m_bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_bytes); } }
     }
 
@@ -150,7 +148,6 @@ namespace UnityEngine
             return l_asset;
         }
 
-        public Object Load(string name) { return Load(name, typeof(Object)); }
         public Object Load(string name, Type type)
         {
             foreach (string l_entry in m_entries.Keys)
@@ -199,7 +196,7 @@ namespace UnityEngine
                 case ".xml": case ".txt": case ".json": case ".bytes":
                     l_asset = new TextAsset(a_data);
                     break;
-                case ".png": case ".jpg": case ".jpeg":
+                case ".png":
                     int l_w, l_h;
                     if (!Images.Size(a_data, out l_w, out l_h)) return null;
                     l_asset = new Texture2D(l_w, l_h);
@@ -265,7 +262,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>PNG writing and the size of PNG and JPEG images.</summary>
+    /// <summary>PNG writing and the size of PNG images.</summary>
     internal static class Images
     {
         static uint[] s_crcTable;
@@ -279,19 +276,6 @@ namespace UnityEngine
                 a_w = BigEndian(a_d, 16, 4);
                 a_h = BigEndian(a_d, 20, 4);
                 return true;
-            }
-            if (a_d.Length < 4 || a_d[0] != 0xFF || a_d[1] != 0xD8) return false;
-            for (int l_i = 2; l_i + 9 < a_d.Length;)
-            {
-                if (a_d[l_i] != 0xFF) return false;
-                byte l_marker = a_d[l_i + 1];
-                if (l_marker >= 0xC0 && l_marker <= 0xCF && l_marker != 0xC4 && l_marker != 0xC8 && l_marker != 0xCC)
-                {
-                    a_h = BigEndian(a_d, l_i + 5, 2);
-                    a_w = BigEndian(a_d, l_i + 7, 2);
-                    return true;
-                }
-                l_i += 2 + BigEndian(a_d, l_i + 2, 2);
             }
             return false;
         }

@@ -42,7 +42,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Playing lasts the clip's length in simulated time (for ever when looping); no sound comes out.</summary>
+    /// <summary>Playing lasts the clip's length in simulated time; no sound comes out.</summary>
     public class AudioSource : Behaviour
     {
         bool m_playing, m_paused;
@@ -50,10 +50,8 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
 
-        public bool isPlaying { get { return m_playing && clip != null && (loop || Time.time < m_start + clip.length); } }
+        public bool isPlaying { get { return m_playing && clip != null && Time.time < m_start + clip.length; } }
 
         /// <summary>Starts the clip, or resumes it where it was paused.</summary>
         public void Play()
@@ -63,19 +61,12 @@ namespace UnityEngine
             m_paused = false;
         }
 
-        public void Stop() { m_playing = m_paused = false; }
-
         public void Pause()
         {
             if (!isPlaying) return;
             m_remaining = m_start + clip.length - Time.time;
             m_playing = false;
             m_paused = true;
-        }
-
-        public void UnPause()
-        {
-            if (m_paused) Play();
         }
 
         /// <summary>Fires the clip over what plays; the source's own clip and isPlaying are left as they are.</summary>
@@ -85,11 +76,7 @@ namespace UnityEngine
         }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public class AudioListener : Behaviour { }
 
     public class Camera : Behaviour
     {
@@ -159,20 +146,14 @@ namespace UnityEngine
 
     public static class Physics
     {
-        static readonly bool[,] s_ignored = new bool[32, 32];
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            s_ignored[layer1, layer2] = s_ignored[layer2, layer1] = ignore;
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
     }
 
     public class AnimationClip : Object { }
 
     public class AnimationState
     {
-        internal AnimationState(string a_name) { name = a_name; }
-        public string name { get; private set; }
+        internal AnimationState() { }
     }
 
     /// <summary>Every clip is a one-second placeholder; queued clips follow one another.</summary>
@@ -208,7 +189,7 @@ namespace UnityEngine
         {
             if (isPlaying) m_queue.Enqueue(animation);
             else Play(animation);
-            return new AnimationState(animation);
+            return new AnimationState();
         }
 
         public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }

@@ -46,7 +46,6 @@ namespace UnityEngine
         public static bool IsDebugBuild { get; set; } = true;
         public static int ScreenWidth { get; set; } = 1024;
         public static int ScreenHeight { get; set; } = 768;
-        public static int FrameCount { get { return s_frame; } }
         public static List<GUIControlRecord> LastControls { get { return s_lastControls; } }
 
         static RuntimePlatform DefaultPlatform()
@@ -95,8 +94,6 @@ namespace UnityEngine
             SystemLanguage = DefaultLanguage();
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             IsDebugBuild = true;
-            AudioListener.volume = 1f;
-            AudioListener.pause = false;
             PlayerPrefs.s_prefs = null;
             Resources.s_cache.Clear();
         }
@@ -447,8 +444,6 @@ namespace UnityEngine
     {
         public static float time { get { return EngineLoop.s_time; } }
         public static float deltaTime { get { return EngineLoop.DeltaTime; } }
-        public static float realtimeSinceStartup { get { return EngineLoop.s_time; } }
-        public static int frameCount { get { return EngineLoop.FrameCount; } }
     }
 
     public static class Screen

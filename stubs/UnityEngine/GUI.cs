@@ -16,8 +16,6 @@ namespace UnityEngine
         public int button { get; set; }
         public KeyCode keyCode { get; set; }
         public char character { get; set; }
-        /// <summary>GUI form, in the space of the current group.</summary>
-        public Vector2 mousePosition { get { return m_mouse - GUI.s_offset; } set { m_mouse = value + GUI.s_offset; } }
         public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
         public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
         public void Use() { type = EventType.Used; }
@@ -33,7 +31,6 @@ namespace UnityEngine
         public GUIContent() : this(string.Empty) { }
         public GUIContent(string text) { this.text = text; }
         public GUIContent(Texture image) { text = string.Empty; this.image = image; }
-        public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
         public GUIContent(GUIContent src) { text = src.text; image = src.image; }
 
         internal string Shown { get { return !string.IsNullOrEmpty(text) ? text : image != null ? image.name : string.Empty; } }
@@ -52,7 +49,6 @@ namespace UnityEngine
         static MonoBehaviour s_hotOwner, s_focusOwner;
         static int s_hotId, s_focusId;
         static string s_focusName;
-        internal static float s_rotation;
 
         public static GUISkin skin
         {
@@ -64,9 +60,7 @@ namespace UnityEngine
             }
             set { s_skin = value; }
         }
-        public static Color color { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
         public static int depth { get; set; }
@@ -81,11 +75,10 @@ namespace UnityEngine
             s_offsets.Clear();
             GUILayout.s_blocks.Clear();
             s_skin = null;
-            color = contentColor = backgroundColor = Color.white;
+            contentColor = Color.white;
             enabled = true;
             changed = false;
             depth = 0;
-            s_rotation = 0f;
         }
 
         internal static void ClearState()
@@ -165,14 +158,9 @@ namespace UnityEngine
         }
 
         public static bool Button(Rect position, string text) { return Button(position, new GUIContent(text), skin.button); }
-        public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image), skin.button); }
-        public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text), style); }
-        public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, new GUIContent(image), style); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return DoButton(position, "Button", content.Shown); }
 
-        public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, new GUIContent(text), skin.toggle); }
-        public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, new GUIContent(text), style); }
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
         {
@@ -185,16 +173,12 @@ namespace UnityEngine
         }
 
         public static void Label(Rect position, string text) { Label(position, new GUIContent(text), skin.label); }
-        public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image), skin.label); }
-        public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, new GUIContent(text), style); }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, content.Shown); }
 
         public static void Box(Rect position, string text) { Box(position, new GUIContent(text), skin.box); }
         public static void Box(Rect position, Texture image) { Box(position, new GUIContent(image), skin.box); }
-        public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
         public static void Box(Rect position, string text, GUIStyle style) { Box(position, new GUIContent(text), style); }
-        public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, new GUIContent(image), style); }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("Box", position, content.Shown); }
 
         public static void DrawTexture(Rect position, Texture image) { Record("DrawTexture", position, image != null ? image.name : string.Empty); }
@@ -202,12 +186,6 @@ namespace UnityEngine
 
         public static void SetNextControlName(string name) { s_nextName = name; }
         public static string GetNameOfFocusedControl() { return s_hasFocus ? s_focusName ?? string.Empty : string.Empty; }
-        public static void FocusControl(string name)
-        {
-            s_hasFocus = !string.IsNullOrEmpty(name);
-            s_focusName = name;
-            s_focusOwner = null;
-        }
 
         static bool HasFocus(int a_id, string a_name)
         {
@@ -253,21 +231,13 @@ namespace UnityEngine
         }
 
         public static string TextField(Rect position, string text) { return TextField(position, text, -1, skin.textField); }
-        public static string TextField(Rect position, string text, int maxLength) { return TextField(position, text, maxLength, skin.textField); }
-        public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text, -1, style); }
         public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return DoText(position, text, maxLength, false, "TextField", '\0'); }
 
-        public static string PasswordField(Rect position, string password, char maskChar) { return PasswordField(position, password, maskChar, -1, skin.textField); }
-        public static string PasswordField(Rect position, string password, char maskChar, int maxLength) { return PasswordField(position, password, maskChar, maxLength, skin.textField); }
-        public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) { return PasswordField(position, password, maskChar, -1, style); }
         public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style)
         {
             return DoText(position, password, maxLength, false, "PasswordField", maskChar);
         }
 
-        public static string TextArea(Rect position, string text) { return TextArea(position, text, -1, skin.textArea); }
-        public static string TextArea(Rect position, string text, int maxLength) { return TextArea(position, text, maxLength, skin.textArea); }
-        public static string TextArea(Rect position, string text, GUIStyle style) { return TextArea(position, text, -1, style); }
         public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return DoText(position, text, maxLength, true, "TextArea", '\0'); }
 
         public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue)
@@ -332,8 +302,8 @@ namespace UnityEngine
 
     public static class GUIUtility
     {
-        /// <summary>Turns the GUI drawn after it; only the angle is kept, as nothing is rendered.</summary>
-        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { GUI.s_rotation += angle; }
+        /// <summary>Turns the GUI drawn after it; nothing is rendered, so nothing turns.</summary>
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
     }
 
     public sealed class GUILayoutOption
@@ -357,20 +327,20 @@ namespace UnityEngine
             public bool horizontal, isArea, isScroll;
             public Rect rect, outer, last = new Rect(0, 0, 1, 1);
             public RectOffset pad, margin;
-            public float cursor, usedW, usedH, flexSize;
-            public int id, flexCount, recordIndex;
+            public float cursor, usedW, usedH;
+            public int id, recordIndex;
             public GUILayoutOption[] options;
             public GUIStyle style;
         }
 
         struct Opts
         {
-            public float? w, h, minW, maxW, minH, maxH;
-            public bool? expW, expH;
+            public float? w, minW, maxW, minH, maxH;
+            public bool? expW;
         }
 
         internal static readonly Stack<Block> s_blocks = new Stack<Block>();
-        // Per block of a behaviour's OnGUI: a scroll view's content size, or a block's free space and flexible space count.
+        // Per block of a behaviour's OnGUI: a scroll view's content size.
         internal static readonly Dictionary<(MonoBehaviour, int), Vector2> s_memory = new Dictionary<(MonoBehaviour, int), Vector2>();
 
         static Opts Parse(GUILayoutOption[] a_options)
@@ -382,13 +352,11 @@ namespace UnityEngine
                 switch (l_opt.m_kind)
                 {
                     case 0: l_o.w = l_opt.m_value; break;
-                    case 1: l_o.h = l_opt.m_value; break;
                     case 2: l_o.minW = l_opt.m_value; break;
                     case 3: l_o.maxW = l_opt.m_value; break;
                     case 4: l_o.minH = l_opt.m_value; break;
                     case 5: l_o.maxH = l_opt.m_value; break;
                     case 6: l_o.expW = l_opt.m_value != 0; break;
-                    case 7: l_o.expH = l_opt.m_value != 0; break;
                 }
             }
             return l_o;
@@ -405,8 +373,6 @@ namespace UnityEngine
         {
             Block l_b = new Block { horizontal = a_horizontal, rect = a_rect, pad = a_pad, margin = new RectOffset(), id = ++GUI.s_blockId };
             l_b.cursor = a_horizontal ? a_rect.x + a_pad.left : a_rect.y + a_pad.top;
-            Vector2 l_mem;
-            if (s_memory.TryGetValue((GUI.s_owner, l_b.id), out l_mem) && l_mem.y > 0) l_b.flexSize = l_mem.x / l_mem.y;
             return l_b;
         }
 
@@ -463,8 +429,7 @@ namespace UnityEngine
             float l_w = l_o.w ?? (l_style.fixedWidth > 0 ? l_style.fixedWidth
                 : (l_o.expW ?? (!l_b.horizontal && l_style.stretchWidth)) ? AvailW(l_b, l_style.margin) : l_natural.x);
             l_w = Clamp(l_w, l_o.minW, l_o.maxW);
-            float l_h = l_o.h ?? (l_style.fixedHeight > 0 ? l_style.fixedHeight
-                : (l_o.expH ?? false) ? AvailH(l_b, l_style.margin) : l_style.wordWrap ? l_style.CalcHeight(a_content, l_w) : l_natural.y);
+            float l_h = l_style.fixedHeight > 0 ? l_style.fixedHeight : l_style.wordWrap ? l_style.CalcHeight(a_content, l_w) : l_natural.y;
             l_h = Clamp(l_h, l_o.minH, l_o.maxH);
             return Place(l_b, l_w, l_h, l_style.margin);
         }
@@ -476,7 +441,7 @@ namespace UnityEngine
             RectOffset l_m = a_style != null ? a_style.margin : new RectOffset();
             Vector2 l_org = Origin(l_p, l_m);
             float l_w = Clamp(l_o.w ?? AvailW(l_p, l_m), l_o.minW, l_o.maxW);
-            float l_h = Clamp(l_o.h ?? AvailH(l_p, l_m), l_o.minH, l_o.maxH);
+            float l_h = Clamp(AvailH(l_p, l_m), l_o.minH, l_o.maxH);
             Block l_b = NewBlock(a_horizontal, new Rect(l_org.x, l_org.y, l_w, l_h), a_style != null ? a_style.padding : new RectOffset());
             l_b.margin = l_m;
             l_b.options = a_options;
@@ -492,14 +457,8 @@ namespace UnityEngine
             Block l_b = s_blocks.Pop();
             Block l_p = Current;
             Opts l_o = Parse(l_b.options);
-            bool l_flex = l_b.flexCount > 0;
-            float l_w = l_o.w ?? ((l_o.expW ?? (!l_p.horizontal || (l_flex && l_b.horizontal))) ? l_b.rect.width : l_b.usedW);
-            float l_h = l_o.h ?? ((l_o.expH ?? (l_flex && !l_b.horizontal)) ? l_b.rect.height : l_b.usedH);
-            if (l_flex)
-            {
-                float l_used = (l_b.horizontal ? l_b.usedW : l_b.usedH) - l_b.flexCount * l_b.flexSize;
-                s_memory[(GUI.s_owner, l_b.id)] = new Vector2(Math.Max((l_b.horizontal ? l_b.rect.width : l_b.rect.height) - l_used, 0f), l_b.flexCount);
-            }
+            float l_w = l_o.w ?? ((l_o.expW ?? !l_p.horizontal) ? l_b.rect.width : l_b.usedW);
+            float l_h = l_b.usedH;
             Rect l_r = Place(l_p, Clamp(l_w, l_o.minW, l_o.maxW), Clamp(l_h, l_o.minH, l_o.maxH), l_b.margin);
             if (l_b.style != null && l_b.recordIndex >= 0) GUI.Record("Box", l_r, string.Empty, l_b.recordIndex);
         }
@@ -508,7 +467,6 @@ namespace UnityEngine
         public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { BeginBlock(true, style, options); }
         public static void EndHorizontal() { EndBlock(); }
         public static void BeginVertical(params GUILayoutOption[] options) { BeginBlock(false, null, options); }
-        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { BeginBlock(false, style, options); }
         public static void EndVertical() { EndBlock(); }
 
         public static void BeginArea(Rect screenRect) { BeginArea(screenRect, null); }
@@ -538,7 +496,7 @@ namespace UnityEngine
             RectOffset l_none = new RectOffset();
             Vector2 l_org = Origin(l_p, l_none);
             float l_w = Clamp(l_o.w ?? AvailW(l_p, l_none), l_o.minW, l_o.maxW);
-            float l_h = Clamp(l_o.h ?? AvailH(l_p, l_none), l_o.minH, l_o.maxH);
+            float l_h = Clamp(AvailH(l_p, l_none), l_o.minH, l_o.maxH);
             Block l_b = NewBlock(false, new Rect(0, 0, l_w, l_h), l_none);
             Vector2 l_content;
             s_memory.TryGetValue((GUI.s_owner, l_b.id), out l_content);
@@ -566,36 +524,18 @@ namespace UnityEngine
             Place(l_b, l_b.horizontal ? pixels : 0f, l_b.horizontal ? 0f : pixels, new RectOffset());
         }
 
-        /// <summary>Takes a share of the space its block had left over in the previous pass.</summary>
-        public static void FlexibleSpace()
-        {
-            Block l_b = Current;
-            l_b.flexCount++;
-            Place(l_b, l_b.horizontal ? l_b.flexSize : 0f, l_b.horizontal ? 0f : l_b.flexSize, new RectOffset());
-        }
-
         public static void Label(string text, params GUILayoutOption[] options) { Label(new GUIContent(text), GUI.skin.label, options); }
-        public static void Label(Texture image, params GUILayoutOption[] options) { Label(new GUIContent(image), GUI.skin.label, options); }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { Label(content, GUI.skin.label, options); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Label(new GUIContent(text), style, options); }
         public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Control(content, style, options), content, style); }
 
-        public static void Box(string text, params GUILayoutOption[] options) { Box(new GUIContent(text), GUI.skin.box, options); }
         public static void Box(Texture image, params GUILayoutOption[] options) { Box(new GUIContent(image), GUI.skin.box, options); }
-        public static void Box(GUIContent content, params GUILayoutOption[] options) { Box(content, GUI.skin.box, options); }
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Box(new GUIContent(text), style, options); }
         public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options) { Box(new GUIContent(image), style, options); }
         public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(Control(content, style, options), content, style); }
 
-        public static bool Button(string text, params GUILayoutOption[] options) { return Button(new GUIContent(text), GUI.skin.button, options); }
-        public static bool Button(Texture image, params GUILayoutOption[] options) { return Button(new GUIContent(image), GUI.skin.button, options); }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return Button(content, GUI.skin.button, options); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(new GUIContent(text), style, options); }
-        public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return Button(new GUIContent(image), style, options); }
         public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Control(content, style, options), content, style); }
 
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return Toggle(value, new GUIContent(text), GUI.skin.toggle, options); }
-        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return Toggle(value, content, GUI.skin.toggle, options); }
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return Toggle(value, new GUIContent(text), style, options); }
         public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options)
         {
@@ -603,12 +543,10 @@ namespace UnityEngine
         }
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(0, width); }
-        public static GUILayoutOption Height(float height) { return new GUILayoutOption(1, height); }
         public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(2, minWidth); }
         public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(3, maxWidth); }
         public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(4, minHeight); }
         public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(5, maxHeight); }
         public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(6, expand ? 1 : 0); }
-        public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(7, expand ? 1 : 0); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of the game engine's API: GUIStyle, GUIStyleState, RectOffset, GUISkin and Font, with a simple text metric.
+// Stand-in of the game engine's API: GUIStyle, GUIStyleState, RectOffset and GUISkin, with a simple text metric.
 using System;
 using System.Collections.Generic;
 
@@ -7,8 +7,6 @@ namespace UnityEngine
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public class Font : Object { }
 
     public class RectOffset
     {
@@ -32,9 +30,8 @@ namespace UnityEngine
 
         public string name = string.Empty;
         public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState();
-        public GUIStyleState onNormal = new GUIStyleState(), onHover = new GUIStyleState(), onActive = new GUIStyleState();
+        public GUIStyleState onHover = new GUIStyleState();
         public RectOffset border = new RectOffset(), margin = new RectOffset(), padding = new RectOffset();
-        public Font font;
         public int fontSize;
         public FontStyle fontStyle;
         public TextAnchor alignment;
@@ -49,9 +46,8 @@ namespace UnityEngine
         {
             name = other.name;
             normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active);
-            onNormal = Copy(other.onNormal); onHover = Copy(other.onHover); onActive = Copy(other.onActive);
+            onHover = Copy(other.onHover);
             border = Copy(other.border); margin = Copy(other.margin); padding = Copy(other.padding);
-            font = other.font;
             fontSize = other.fontSize;
             fontStyle = other.fontStyle;
             alignment = other.alignment;
@@ -124,7 +120,6 @@ namespace UnityEngine
     {
         readonly HashSet<string> m_warned = new HashSet<string>();
 
-        public Font font;
         public GUIStyle box = Style("box", 4, 4, TextAnchor.UpperCenter, true);
         public GUIStyle button = Style("button", 6, 4, TextAnchor.MiddleCenter, false);
         public GUIStyle toggle = Style("toggle", 3, 4, TextAnchor.UpperLeft, false);
@@ -132,11 +127,8 @@ namespace UnityEngine
         public GUIStyle textField = Style("textfield", 3, 4, TextAnchor.UpperLeft, false);
         public GUIStyle textArea = Style("textarea", 3, 4, TextAnchor.UpperLeft, true);
         public GUIStyle window = Style("window", 8, 0, TextAnchor.UpperCenter, false);
-        public GUIStyle horizontalSlider = Style("horizontalslider", 0, 4, TextAnchor.UpperLeft, false, 0, 12);
         public GUIStyle verticalSlider = Style("verticalslider", 0, 4, TextAnchor.UpperLeft, false, 12, 0);
-        public GUIStyle horizontalScrollbar = Style("horizontalscrollbar", 0, 1, TextAnchor.UpperLeft, false, 0, 15);
         public GUIStyle verticalScrollbar = Style("verticalscrollbar", 0, 1, TextAnchor.UpperLeft, false, 15, 0);
-        public GUIStyle scrollView = Style("scrollview", 0, 0, TextAnchor.UpperLeft, false);
         public GUIStyle[] customStyles = new GUIStyle[0];
 
         static GUIStyle Style(string a_name, int a_padding, int a_margin, TextAnchor a_alignment, bool a_wordWrap, float a_fixedWidth = 0, float a_fixedHeight = 0)
@@ -156,7 +148,7 @@ namespace UnityEngine
 
         IEnumerable<GUIStyle> All()
         {
-            foreach (GUIStyle l_s in new[] { box, button, toggle, label, textField, textArea, window, horizontalSlider, verticalSlider, horizontalScrollbar, verticalScrollbar, scrollView }) yield return l_s;
+            foreach (GUIStyle l_s in new[] { box, button, toggle, label, textField, textArea, window, verticalSlider, verticalScrollbar }) yield return l_s;
             if (customStyles != null) foreach (GUIStyle l_s in customStyles) yield return l_s;
         }
 
@@ -183,9 +175,7 @@ namespace UnityEngine
             GUISkin l_copy = (GUISkin)base.CloneObject();
             l_copy.box = new GUIStyle(box); l_copy.button = new GUIStyle(button); l_copy.toggle = new GUIStyle(toggle);
             l_copy.label = new GUIStyle(label); l_copy.textField = new GUIStyle(textField); l_copy.textArea = new GUIStyle(textArea);
-            l_copy.window = new GUIStyle(window); l_copy.horizontalSlider = new GUIStyle(horizontalSlider); l_copy.verticalSlider = new GUIStyle(verticalSlider);
-            l_copy.horizontalScrollbar = new GUIStyle(horizontalScrollbar); l_copy.verticalScrollbar = new GUIStyle(verticalScrollbar);
-            l_copy.scrollView = new GUIStyle(scrollView);
+            l_copy.window = new GUIStyle(window); l_copy.verticalSlider = new GUIStyle(verticalSlider); l_copy.verticalScrollbar = new GUIStyle(verticalScrollbar);
             l_copy.customStyles = Array.ConvertAll(customStyles ?? new GUIStyle[0], a_s => a_s != null ? new GUIStyle(a_s) : null);
             return l_copy;
         }

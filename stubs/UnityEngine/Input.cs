@@ -17,18 +17,15 @@ namespace UnityEngine
     public static class Input
     {
         internal static Vector2 s_mouse;
-        static readonly bool[] s_held = new bool[3], s_down = new bool[3], s_up = new bool[3];
-        static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
+        static readonly bool[] s_held = new bool[3];
+        static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>();
 
         /// <summary>Screen form: origin bottom-left.</summary>
         public static Vector3 mousePosition { get { return new Vector3(s_mouse.x, Screen.height - s_mouse.y, 0f); } }
 
         public static bool GetMouseButton(int button) { return s_held[button]; }
-        public static bool GetMouseButtonDown(int button) { return s_down[button]; }
-        public static bool GetMouseButtonUp(int button) { return s_up[button]; }
         public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
 
         public static float GetAxis(string axisName)
         {
@@ -53,25 +50,21 @@ namespace UnityEngine
             return '\0';
         }
 
-        // One frame's batch: held state, down/up this frame; a move with a button held is a drag.
+        // One frame's batch: held state, keys down this frame; a move with a button held is a drag.
         internal static void Apply(List<Event> a_events)
         {
-            Array.Clear(s_down, 0, 3);
-            Array.Clear(s_up, 0, 3);
             s_keysDown.Clear();
-            s_keysUp.Clear();
             foreach (Event l_e in a_events)
             {
                 switch (l_e.type)
                 {
                     case EventType.MouseDown:
                         s_mouse = l_e.m_mouse;
-                        s_held[l_e.button] = s_down[l_e.button] = true;
+                        s_held[l_e.button] = true;
                         break;
                     case EventType.MouseUp:
                         s_mouse = l_e.m_mouse;
                         s_held[l_e.button] = false;
-                        s_up[l_e.button] = true;
                         break;
                     case EventType.MouseMove:
                         s_mouse = l_e.m_mouse;
@@ -83,7 +76,7 @@ namespace UnityEngine
                         break;
                     case EventType.KeyUp:
                         l_e.m_mouse = s_mouse;
-                        if (s_keys.Remove(l_e.keyCode)) s_keysUp.Add(l_e.keyCode);
+                        s_keys.Remove(l_e.keyCode);
                         break;
                 }
             }
@@ -93,11 +86,8 @@ namespace UnityEngine
         {
             s_mouse = Vector2.zero;
             Array.Clear(s_held, 0, 3);
-            Array.Clear(s_down, 0, 3);
-            Array.Clear(s_up, 0, 3);
             s_keys.Clear();
             s_keysDown.Clear();
-            s_keysUp.Clear();
         }
     }
 }

@@ -16,13 +16,10 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
         // Equal when closer than the engine's epsilon, as the engine compares vectors.
         public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).x * (a - b).x + (a - b).y * (a - b).y < 9.999999E-11f; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 
         public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
@@ -72,10 +69,7 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
-
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+        public static Quaternion identity { get { return new Quaternion(); } }
     }
 
     public struct Rect
@@ -85,11 +79,8 @@ namespace UnityEngine
         public Rect(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
         public Rect(Rect source) { x = source.x; y = source.y; width = source.width; height = source.height; }
 
-        public float xMin { get { return x; } set { width += x - value; x = value; } }
-        public float yMin { get { return y; } set { height += y - value; y = value; } }
         public float xMax { get { return x + width; } set { width = value - x; } }
         public float yMax { get { return y + height; } set { height = value - y; } }
-        public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
 
         public bool Contains(Vector2 point) { return point.x >= x && point.x < xMax && point.y >= y && point.y < yMax; }
         public void Set(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
@@ -132,7 +123,6 @@ namespace UnityEngine
     {
         public Vector3 center, size;
 
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
         public Vector3 extents { get { return size * 0.5f; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
@@ -157,7 +147,6 @@ namespace UnityEngine
 
         /// <summary>min inclusive, max exclusive; min when the range is empty.</summary>
         public static int Range(int min, int max) { return max > min ? s_random.Next(min, max) : min; }
-        public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
         public static float value { get { return (float)s_random.NextDouble(); } }
     }
 }

@@ -95,7 +95,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_transform; } }
-        public bool activeSelf { get { return m_activeSelf; } }
         public bool activeInHierarchy
         {
             get
@@ -135,10 +134,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent l_req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type l_t in new Type[] { l_req.m_Type0, l_req.m_Type1, l_req.m_Type2 })
-                {
-                    if (l_t != null && GetComponent(l_t) == null) AddComponent(l_t);
-                }
+                if (l_req.m_Type0 != null && GetComponent(l_req.m_Type0) == null) AddComponent(l_req.m_Type0);
             }
             Component l_c = (Component)Activator.CreateInstance(componentType, true);
             Attach(l_c);
@@ -166,12 +162,6 @@ namespace UnityEngine
             return l_list.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T[] l_all = GetComponentsInChildren<T>();
-            return l_all.Length > 0 ? l_all[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -191,8 +181,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool l_received = false;
@@ -209,21 +197,12 @@ namespace UnityEngine
             }
         }
 
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public static GameObject Find(string name)
         {
             return EngineLoop.s_objects.Find(a_go => a_go.name == name && a_go.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag)
-        {
-            return EngineLoop.s_objects.Find(a_go => a_go.tag == tag && a_go.activeInHierarchy);
-        }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         internal override Object CloneObject()
         {
@@ -276,22 +255,15 @@ namespace UnityEngine
         public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { m_gameObject.name = value; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         internal override Object CloneObject()
         {
@@ -329,7 +301,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo l_m = Messages.Find(GetType(), methodName, value != null);
@@ -347,14 +318,6 @@ namespace UnityEngine
             foreach (Coroutine l_c in EngineLoop.s_coroutines)
             {
                 if (l_c.m_owner == this && l_c.m_methodName == methodName) l_c.m_done = true;
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine l_c in EngineLoop.s_coroutines)
-            {
-                if (l_c.m_owner == this) l_c.m_done = true;
             }
         }
     }
@@ -393,21 +356,6 @@ namespace UnityEngine
                 position = l_world;
             }
         }
-
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
-
-        /// <summary>Child by name, or by a path of names separated by '/'.</summary>
-        public Transform Find(string name)
-        {
-            Transform l_t = this;
-            foreach (string l_part in name.Split('/'))
-            {
-                l_t = l_t.m_children.Find(a_c => a_c.name == l_part);
-                if (l_t == null) return null;
-            }
-            return l_t;
-        }
     }
 
     public class YieldInstruction { }
@@ -434,10 +382,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     public sealed class ExecuteInEditMode : Attribute { }

@@ -54,7 +54,7 @@ public class AvatarSoundTests
 			Assert.True(l_bundle.IsLoaded);
 			Assert.StartsWith("file://", l_bundle.path);
 			Assert.Equal(MEAvatarSex.MEAVAT_WOMAN, MEAvatarCreation.m_Avatar.m_current_sexe);
-			Assert.NotNull(MEAvatar.m_avatar_3d_asset.transform.Find("tete"));
+			Assert.Contains(MEAvatar.m_avatar_3d_asset.GetComponentsInChildren<Transform>(), a_child => a_child.name == "tete");
 
 			MEAvatarCreation.m_instance.startLoadEditor();
 			WaitAvatar(MEAvatarCState.MEAVATC_EDITLOADED);

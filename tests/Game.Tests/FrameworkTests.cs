@@ -77,7 +77,7 @@ public class FrameworkTests
 
 	static void Command(string a_command)
 	{
-		Vector2 l_field = EngineLoop.LastControls.Find(a_c => a_c.Kind == "TextField").Rect.center;
+		Vector2 l_field = TestGame.Center(EngineLoop.LastControls.Find(a_c => a_c.Kind == "TextField").Rect);
 		EngineLoop.Click(l_field.x, l_field.y);
 		EngineLoop.Type(a_command + "\n");
 		EngineLoop.Step();
@@ -92,8 +92,8 @@ public class FrameworkTests
 		MenuProbe l_probe = MEngine.Instance.gameObject.AddComponent<MenuProbe>();
 		MEProfile.mail = "bob@jeu.fr";
 		MEProfile.Save();
-		GUIControlRecord l_open = EngineLoop.LastControls.Find(a_c => a_c.Text == "o");
-		EngineLoop.Click(l_open.Rect.center.x, l_open.Rect.center.y);
+		Vector2 l_open = TestGame.Center(EngineLoop.LastControls.Find(a_c => a_c.Text == "o").Rect);
+		EngineLoop.Click(l_open.x, l_open.y);
 		EngineLoop.Step();
 		TestGame.Control("Console");
 
@@ -207,7 +207,7 @@ public class FrameworkTests
 		}
 		l_object.SetActive(true);
 		Collider l_ground = new GameObject("Ground").AddComponent<BoxCollider>();
-		l_object.SendMessage("OnCollisionEnter", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, Vector3.up) }));
+		l_object.SendMessage("OnCollisionEnter", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, Vector3.up) }), SendMessageOptions.RequireReceiver);
 		EngineLoop.Frames(2);
 		TestGame.Control("IDLE_0");
 		EngineLoop.RunFor(0.25f);
@@ -227,7 +227,7 @@ public class FrameworkTests
 		EngineLoop.PressKey(KeyCode.Space);
 		EngineLoop.Frames(2);
 		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "JUMP_0");
-		l_object.SendMessage("OnCollisionStay", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, new Vector3(-1, 0, 0)) }));
+		l_object.SendMessage("OnCollisionStay", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, new Vector3(-1, 0, 0)) }), SendMessageOptions.RequireReceiver);
 		EngineLoop.Frames(2);
 		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "WALL_0");
 	}

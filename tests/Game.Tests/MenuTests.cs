@@ -80,7 +80,7 @@ public static class Scene
 	/// <summary>Presses the control, holds the button a frame, then releases it: a pick in a scrolling select box.</summary>
 	public static void Press(string a_text)
 	{
-		Vector2 l_at = TestGame.Control(a_text).Rect.center;
+		Vector2 l_at = TestGame.Center(TestGame.Control(a_text).Rect);
 		EngineLoop.MouseDown(l_at.x, l_at.y);
 		EngineLoop.Frames(2);
 		EngineLoop.MouseUp(l_at.x, l_at.y);

@@ -130,7 +130,6 @@ public class StartQuizzTests
 		l_quizz.StartQuizz();
 		MEQuestion l_first = l_quizz.CurrentQuizz.CurQuestion;
 
-		MESound.Source.Stop();
 		l_quizz.ValidateAnswer((MEQuestion.ANSWER_ID)Array.IndexOf(l_first.rightAnswers, true));
 		Assert.Equal("right", MESound.Source.clip.name);
 		Assert.Equal(MEQuizzSequenceInstance.SequenceStatus.DELAYED_ANSWER, l_quizz.CurrentQuizz.m_status);

@@ -112,11 +112,19 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// The centre of a control's rect, where a click lands.
+	/// </summary>
+	public static Vector2 Center(Rect a_rect)
+	{
+		return new Vector2(a_rect.x + a_rect.width / 2f, a_rect.y + a_rect.height / 2f);
+	}
+
+	/// <summary>
 	/// Clicks the centre of that control and runs the frames of the click.
 	/// </summary>
 	public static void Click(string a_text)
 	{
-		Vector2 l_at = Control(a_text).Rect.center;
+		Vector2 l_at = Center(Control(a_text).Rect);
 		EngineLoop.Click(l_at.x, l_at.y);
 		EngineLoop.Step();
 	}
