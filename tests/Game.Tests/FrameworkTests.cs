@@ -77,7 +77,7 @@ public class FrameworkTests
 
 	static void Command(string a_command)
 	{
-		Vector2 l_field = EngineLoop.LastControls.Find(a_c => a_c.Kind == "TextField").Rect.center;
+		Vector2 l_field = TestGame.Center(EngineLoop.LastControls.Find(a_c => a_c.Kind == "TextField").Rect);
 		EngineLoop.Click(l_field.x, l_field.y);
 		EngineLoop.Type(a_command + "\n");
 		EngineLoop.Step();
@@ -92,8 +92,8 @@ public class FrameworkTests
 		MenuProbe l_probe = MEngine.Instance.gameObject.AddComponent<MenuProbe>();
 		MEProfile.mail = "bob@jeu.fr";
 		MEProfile.Save();
-		GUIControlRecord l_open = EngineLoop.LastControls.Find(a_c => a_c.Text == "o");
-		EngineLoop.Click(l_open.Rect.center.x, l_open.Rect.center.y);
+		Vector2 l_open = TestGame.Center(EngineLoop.LastControls.Find(a_c => a_c.Text == "o").Rect);
+		EngineLoop.Click(l_open.x, l_open.y);
 		EngineLoop.Step();
 		TestGame.Control("Console");
 
@@ -109,19 +109,12 @@ public class FrameworkTests
 		Command("Hit");
 		Assert.Equal(1, l_probe.m_calls);
 
-		TextWriter l_stdout = Console.Out;
-		StringWriter l_debugLog = new StringWriter();
-		Console.SetOut(l_debugLog);
-		try
+		string l_debugLog = TestGame.StandardOutput(() =>
 		{
 			MEConsole.Log("[Test] both", true);
 			MEConsole.Log("[Test] console only");
-		}
-		finally
-		{
-			Console.SetOut(l_stdout);
-		}
-		Assert.Equal("[Test] both", l_debugLog.ToString().Trim());
+		});
+		Assert.Equal("[Test] both", l_debugLog.Trim());
 		EngineLoop.RunFor(0.3f);
 		float l_top = TestGame.Control("[Test] console only").Rect.y;
 
@@ -222,9 +215,8 @@ public class FrameworkTests
 		}
 		l_object.SetActive(true);
 		Collider l_ground = new GameObject("Ground").AddComponent<BoxCollider>();
-		l_object.SendMessage("OnCollisionEnter", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, Vector3.up) }));
+		l_object.SendMessage("OnCollisionEnter", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, Vector3.up) }), SendMessageOptions.RequireReceiver);
 		EngineLoop.Frames(2);
-		Assert.Equal("IDLE", l_clip.AnimationName);
 		TestGame.Control("IDLE_0");
 		EngineLoop.RunFor(0.25f);
 		TestGame.Control("IDLE_1");
@@ -232,7 +224,7 @@ public class FrameworkTests
 		EngineLoop.KeyDown(KeyCode.LeftControl);
 		EngineLoop.KeyDown(KeyCode.RightArrow);
 		EngineLoop.Frames(3);
-		Assert.Equal("RUN", l_clip.AnimationName);
+		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "RUN_0");
 		Assert.True(l_clip.m_mirrorH);
 		Assert.Equal(Color.green, l_object.GetComponent<Renderer>().material.color);
 		EngineLoop.KeyUp(KeyCode.RightArrow);
@@ -242,9 +234,9 @@ public class FrameworkTests
 
 		EngineLoop.PressKey(KeyCode.Space);
 		EngineLoop.Frames(2);
-		Assert.Equal("JUMP", l_clip.AnimationName);
-		l_object.SendMessage("OnCollisionStay", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, new Vector3(-1, 0, 0)) }));
+		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "JUMP_0");
+		l_object.SendMessage("OnCollisionStay", new Collision(l_ground, new[] { new ContactPoint(Vector3.zero, new Vector3(-1, 0, 0)) }), SendMessageOptions.RequireReceiver);
 		EngineLoop.Frames(2);
-		Assert.Equal("WALL", l_clip.AnimationName);
+		Assert.Contains(EngineLoop.LastControls, a_control => a_control.Text == "WALL_0");
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +51,57 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// A player of the server stand-in, stored as the server keeps it (the password as the dialog's digest).
+	/// </summary>
+	public static GameServer.Player AddPlayer(GameServer a_server, string a_mail = "anne@exemple.fr", string a_password = "secret")
+	{
+		GameServer.Player l_player = new GameServer.Player { Id = 1, Email = a_mail, Money = 100,
+			Password = Hex(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(a_password))) };
+		a_server.Players.Add(l_player.Id, l_player);
+		return l_player;
+	}
+
+	/// <summary>
+	/// Logs in with the profile's mail and password, as the login page does, and waits for the answer;
+	/// once logged in, also for the player's money, which the login reads from the server.
+	/// </summary>
+	public static void LogIn(string a_mail = "anne@exemple.fr", string a_password = "secret")
+	{
+		MEProfile.mail = a_mail;
+		MEProfile.password = a_password;
+		MEAbstractConnection.Login();
+		Assert.True(EngineLoop.RunUntil(() => MEProfile.GlobalState != MEProfile.MEPROFILE_GLOBAL_STATUS_t.CONNECT, 100));
+		Assert.True(MEProfile.GlobalState != MEProfile.MEPROFILE_GLOBAL_STATUS_t.LOGGEDIN || EngineLoop.RunUntil(() => MEProfile.Money == 100, 20));
+	}
+
+	/// <summary>
+	/// A digest as the dialog sends it and the server keeps it: lower-case hex.
+	/// </summary>
+	public static string Hex(byte[] a_digest)
+	{
+		return Convert.ToHexStringLower(a_digest);
+	}
+
+	/// <summary>
+	/// What a_calls write to standard output (Debug.Log and the SDK stand-ins' lines).
+	/// </summary>
+	public static string StandardOutput(Action a_calls)
+	{
+		TextWriter l_out = Console.Out;
+		StringWriter l_capture = new StringWriter();
+		Console.SetOut(l_capture);
+		try
+		{
+			a_calls();
+		}
+		finally
+		{
+			Console.SetOut(l_out);
+		}
+		return l_capture.ToString();
+	}
+
+	/// <summary>
 	/// The first control of the last frame whose text contains a_text; the test fails when there is none.
 	/// </summary>
 	public static GUIControlRecord Control(string a_text)
@@ -60,11 +112,19 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// The centre of a control's rect, where a click lands.
+	/// </summary>
+	public static Vector2 Center(Rect a_rect)
+	{
+		return new Vector2(a_rect.x + a_rect.width / 2f, a_rect.y + a_rect.height / 2f);
+	}
+
+	/// <summary>
 	/// Clicks the centre of that control and runs the frames of the click.
 	/// </summary>
 	public static void Click(string a_text)
 	{
-		Vector2 l_at = Control(a_text).Rect.center;
+		Vector2 l_at = Center(Control(a_text).Rect);
 		EngineLoop.Click(l_at.x, l_at.y);
 		EngineLoop.Step();
 	}
