@@ -26,6 +26,19 @@ public class StartQuizzTests
 		}
 	}
 
+	/// <summary>
+	/// A fresh guest start; its quiz set in Bretagne, with the start cost in hand.
+	/// </summary>
+	static MEQuizz StartGuestQuizz()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		MEQuizz l_quizz = TestGame.Quizz();
+		l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
+		MEProfile.Money = 10;
+		return l_quizz;
+	}
+
 	[Fact]
 	public void StartCreatesTheProfileInFrenchThenReloadsTheSavedProfileOnTheNextStart()
 	{
@@ -132,11 +145,7 @@ public class StartQuizzTests
 	[Fact]
 	public void AnswersPlayTheirSoundAndAreRevealedAfterTheDelay()
 	{
-		TestGame.Reset();
-		TestGame.Start();
-		MEQuizz l_quizz = TestGame.Quizz();
-		l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
-		MEProfile.Money = 10;
+		MEQuizz l_quizz = StartGuestQuizz();
 		l_quizz.StartQuizz();
 		MEQuestion l_first = l_quizz.CurrentQuizz.CurQuestion;
 
@@ -167,11 +176,7 @@ public class StartQuizzTests
 	[Fact]
 	public void CountdownRunningOutAnswersTimeOver()
 	{
-		TestGame.Reset();
-		TestGame.Start();
-		MEQuizz l_quizz = TestGame.Quizz();
-		l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
-		MEProfile.Money = 10;
+		MEQuizz l_quizz = StartGuestQuizz();
 		l_quizz.StartQuizz();
 		float l_start = Time.time;
 
@@ -186,11 +191,7 @@ public class StartQuizzTests
 	[Fact]
 	public void GuestGamesRunTheChainAndPayTheOverwrittenScore()
 	{
-		TestGame.Reset();
-		TestGame.Start();
-		MEQuizz l_quizz = TestGame.Quizz();
-		l_quizz.SetRegion(FranceRegion.REGION_BRETAGNE);
-		MEProfile.Money = 10;
+		MEQuizz l_quizz = StartGuestQuizz();
 
 		// Lost at Banco: its score on a loss replaces the 110 points won before.
 		l_quizz.StartQuizz();
