@@ -174,7 +174,7 @@ public class MEAchievementsManager : MonoBehaviour {
             string[] achievementsDATA = a_connexion.m_result.Split(';');
 
             // A single field means the reply holds no ';' separator, so it is logged; it is still
-            // parsed as a record below.
+            // parsed as a record below, and skipped when it has no numeric id.
             if(achievementsDATA.Length == 1)
             {
                 Debug.LogWarning(achievementsDATA[0]);
@@ -182,11 +182,16 @@ public class MEAchievementsManager : MonoBehaviour {
 
             foreach (string data in achievementsDATA)
             {
-                // Each record is "id,completed,value,unlockDate"; ids unknown locally are ignored.
+                // Each record is "id,completed,value,unlockDate"; ids unknown locally are ignored, as
+                // is a field with no id, such as the empty one after a trailing ';' or a message.
                 // Parse calls throw on malformed fields, leaving the state at LOADING.
                 string[] datas = data.Split(',');
 
-                int id = int.Parse(datas[0]);
+                int id;
+                if (!int.TryParse(datas[0], out id))
+                {
+                    continue;
+                }
 
                 MEAchievement ma = m_achievements.Find(achievement => achievement.id == id);
 

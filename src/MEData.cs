@@ -262,8 +262,14 @@ public static class MEData
 		BinaryFormatter readBin = new BinaryFormatter();
 		readBin.Binder = binder;
 
-		data = (T) readBin.Deserialize(readFile);
-		readFile.Close();
+		try
+		{
+			data = (T) readBin.Deserialize(readFile);
+		}
+		finally
+		{
+			readFile.Close();
+		}
 		
 		return data;
 	}

@@ -147,7 +147,7 @@ public class MEProfile : MonoBehaviour
 				Debug.LogWarning( info + " cannot be reloaded");
 				data = string.Empty; 
 			}
-			m_data.Add (info, data);
+			m_data[info] = data;
 		}
 		
 		//reload custom data
@@ -181,7 +181,7 @@ public class MEProfile : MonoBehaviour
 
 		foreach(PROFILE_DATA_t info in Enum.GetValues(typeof(PROFILE_DATA_t)))
 		{
-			m_data.Add (info, string.Empty);
+			m_data[info] = string.Empty;
 		}
 
 		m_data[PROFILE_DATA_t.LASTCONNECT] 					= System.DateTime.Today.ToShortDateString();
@@ -229,8 +229,15 @@ public class MEProfile : MonoBehaviour
 			PlayerPrefs.DeleteKey("PROFILE_" + info.ToString());
 		}
 
+		foreach(CUSTOM_DATA custom in Instance.m_customFields)
+		{
+			PlayerPrefs.DeleteKey("PROFILE_CUSTOM_" + custom.name);
+		}
+		PlayerPrefs.DeleteKey("PROFILE_CUSTOMDATALIST");
+
 		//remove all profile data
 		Instance.m_data.Clear();
+		Instance.m_customFields.Clear();
 
 		// create a new profile
 		Create();

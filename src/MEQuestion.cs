@@ -71,9 +71,9 @@ public class MEQuestion {
     }
 
 	public bool IsDifficulty(DIFFICULTY_t a_difficulty) {
-		// True when all of this question's difficulty bits are inside a_difficulty, so a mask of
-		// several levels matches a question set to any subset of it.
-		return (difficulty & a_difficulty) == difficulty;
+		// True when this question shares a difficulty bit with a_difficulty, so a question left at
+		// every level matches any selection, and a mask of several levels matches any of them.
+		return (difficulty & a_difficulty) != 0;
 	}
 
     public int StatsTotalAnswers

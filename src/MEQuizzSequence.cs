@@ -83,9 +83,9 @@ public class MEQuizzSequenceInstance
     #region Constructor
     public MEQuizzSequenceInstance(MEQuizzSequence a_sequence, List<MEQuestion> a_questions)
     {
-        // Fewer candidate questions than questionsNumber aborts to the "Main" page and leaves
-        // every field unset, so sequence, questions and the answer arrays stay null on this
-        // instance.
+        // Fewer candidate questions than questionsNumber, before or after FindQuestions, aborts to
+        // the "Main" page and leaves every field unset, so sequence, questions and the answer arrays
+        // stay null on this instance.
         if (a_questions == null || a_questions.Count < a_sequence.questionsNumber)
         {
             Debug.Log ("[MEQuizzSequence] Cannot create an instance with empty questions list");
@@ -94,11 +94,13 @@ public class MEQuizzSequenceInstance
         }
         sequence = a_sequence;
         questions = MEQuizz.FindQuestions(a_questions, sequence.questionsNumber, sequence.difficulty, sequence.sortMode, sequence.allowUGC);
-        // FindQuestions may still return fewer than questionsNumber; the sequence runs anyway, and
-        // CurQuestion then returns null on the missing steps.
-        if (questions.Count != sequence.questionsNumber)
+        if (questions == null || questions.Count != sequence.questionsNumber)
         {
             MEConsole.Log("FindQuestions from database didn't returned enough entries, this sequence cannot be completed correctly.", true);
+            MEMenu.GotoPage("Main");
+            sequence = null;
+            questions = null;
+            return;
         }
         
         playerAnswers = new MEQuestion.ANSWER_ID[sequence.questionsNumber];
@@ -121,6 +123,7 @@ public class MEQuizzSequenceInstance
         endTime = 0;
         step = 0;
         score = 0;
+        scorePoint = 0;
         
         // The arrays are rebuilt so a restarted instance keeps no answers from an earlier run.
         playerAnswers = new MEQuestion.ANSWER_ID[sequence.questionsNumber];
@@ -281,11 +284,10 @@ public class MEQuizzSequenceInstance
     
     public Texture GetAnswerPic(MEQuestion.ANSWER_ID a_id)
     {
-        // The picture comes from the previous question, the same one LastQuestion gives while the
-        // sequence runs.
-        if (step > 0 && step < questions.Count)
+        // The picture comes from the question just answered, the one LastQuestion gives.
+        if (LastQuestion != null)
         {
-            return questions[(int)step-1].answerPic[(int)a_id];
+            return LastQuestion.answerPic[(int)a_id];
         }
         return null;
     }
@@ -294,9 +296,8 @@ public class MEQuizzSequenceInstance
     {
         get
         {
-            // Once complete, step equals questions.Count - 1 only when FindQuestions returned
-            // enough questions.
-            if (step > 0 && step < questions.Count)
+            // Once complete, step still points at the last question, step 0 for a single one.
+            if ((step > 0 || IsComplete) && step < questions.Count)
             {
                 if (IsComplete)
                     return questions[step];

@@ -281,7 +281,7 @@ public class SHA256 : MonoBehaviour {
 			string debug = string.Empty;
 			for (int i = 0; i < M.Length; i++) {
 				for (int k = 0; k < M[i].Length; k++) {
-					debug += M[i].Get(j) ? "1" : "0";
+					debug += M[i].Get(k) ? "1" : "0";
 				}
 			}
 			Debug.Log ("Split in 512 bytes\n" + debug);

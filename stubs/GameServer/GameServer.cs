@@ -393,7 +393,7 @@ public class GameServer : IDisposable
 				{
 					int l_count = NeedInt(a_fields, "nb_questions"), l_mask = NeedInt(a_fields, "difficulty");
 					NeedInt(a_fields, "region_id");
-					List<XmlElement> l_pool = Questions.Where(a_question => Difficulty(a_question) != 0 && (Difficulty(a_question) & l_mask) == Difficulty(a_question)).ToList();
+					List<XmlElement> l_pool = Questions.Where(a_question => (Difficulty(a_question) & l_mask) != 0).ToList();
 					if (l_pool.Count < l_count)
 						return "not_enough_questions_available";
 					StringBuilder l_xml = new StringBuilder("<questions>");

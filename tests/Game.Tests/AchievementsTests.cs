@@ -125,6 +125,10 @@ public class AchievementsTests
 			Assert.Equal(10, Find(3).value);
 			Assert.Equal(new DateTime(2024, 5, 1, 10, 0, 0), Find(3).unlockDate);
 			Assert.Equal(3, Find(1).value);
+
+			// A reply with a trailing separator.
+			MEAchievementsManager.Instance.ReceiveAchievementsFromServer(new MEHttpConnection(l_server.Url) { m_result = "2,True,6,2024-05-02T10:00:00;" });
+			Assert.Equal(6, Find(2).value);
 		}
 		finally
 		{

@@ -267,7 +267,7 @@ public class CoreLogicTests
 		Assert.False(l_question.IsDifficulty(MEQuestion.DIFFICULTY_t.HARD));
 		MEQuestion l_any = new MEQuestion();
 		Assert.True(l_any.IsDifficulty(MEQuestion.DIFFICULTY_ALL));
-		Assert.False(l_any.IsDifficulty(MEQuestion.DIFFICULTY_t.EASY));
+		Assert.True(l_any.IsDifficulty(MEQuestion.DIFFICULTY_t.EASY));
 	}
 
 	[Fact]
@@ -399,6 +399,12 @@ public class CoreLogicTests
 		MEQuizzSequenceInstance l_short = new MEQuizzSequenceInstance(Sequence(3, 1), Pool(2));
 		Assert.Null(l_short.sequence);
 		Assert.Null(l_short.questions);
+		// Enough questions, but fewer at the sequence's difficulty: none either.
+		MEQuizzSequence l_hard = Sequence(2, 1);
+		l_hard.difficulty = MEQuestion.DIFFICULTY_t.HARD;
+		List<MEQuestion> l_mixed = Pool(2);
+		l_mixed.Add(Question(string.Empty, MEQuestion.DIFFICULTY_t.HARD, 0, 0, 0, 0));
+		Assert.Null(new MEQuizzSequenceInstance(l_hard, l_mixed).sequence);
 	}
 
 	[Fact]

@@ -55,6 +55,14 @@ public class StartQuizzTests
 		TestGame.Start();
 		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.LOADED, MEProfile.Status);
 		Assert.Equal(DateTime.Today.ToShortDateString(), MEProfile.LastConnexion);
+
+		// Reloading or creating over the loaded profile.
+		MEProfile.Reload();
+		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.LOADED, MEProfile.Status);
+		MEProfile.Money = 5;
+		MEProfile.Create();
+		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.CREATING, MEProfile.Status);
+		Assert.Equal(0, MEProfile.Money);
 	}
 
 	[Fact]
