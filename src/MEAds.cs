@@ -171,6 +171,30 @@ public class MEAds : MonoBehaviour {
 	{		
 	}
 
+	// The Tapjoy events are static: a destroyed MEAds stops listening, or its handlers would still run.
+	void OnDestroy()
+	{
+		TapjoyPlugin.connectCallSucceeded -= HandleTapjoyConnectSuccess;
+		TapjoyPlugin.connectCallFailed -= HandleTapjoyConnectFailed;
+		TapjoyPlugin.getTapPointsSucceeded -= HandleGetTapPointsSucceeded;
+		TapjoyPlugin.getTapPointsFailed -= HandleGetTapPointsFailed;
+		TapjoyPlugin.spendTapPointsSucceeded -= HandleSpendTapPointsSucceeded;
+		TapjoyPlugin.spendTapPointsFailed -= HandleSpendTapPointsFailed;
+		TapjoyPlugin.awardTapPointsSucceeded -= HandleAwardTapPointsSucceeded;
+		TapjoyPlugin.awardTapPointsFailed -= HandleAwardTapPointsFailed;
+		TapjoyPlugin.tapPointsEarned -= HandleTapPointsEarned;
+		TapjoyPlugin.getFullScreenAdSucceeded -= HandleGetFullScreenAdSucceeded;
+		TapjoyPlugin.getFullScreenAdFailed -= HandleGetFullScreenAdFailed;
+		TapjoyPlugin.getDisplayAdSucceeded -= HandleGetDisplayAdSucceeded;
+		TapjoyPlugin.getDisplayAdFailed -= HandleGetDisplayAdFailed;
+		TapjoyPlugin.videoAdStarted -= HandleVideoAdStarted;
+		TapjoyPlugin.videoAdFailed -= HandleVideoAdFailed;
+		TapjoyPlugin.videoAdCompleted -= HandleVideoAdCompleted;
+		TapjoyPlugin.viewOpened -= HandleViewOpened;
+		TapjoyPlugin.viewClosed -= HandleViewClosed;
+		TapjoyPlugin.showOffersFailed -= HandleShowOffersFailed;
+	}
+
 	public static void DisplayChartBoost(ChartBoost.ChartBoostType a_type)
 	{
 		// Only the first call gets past this check.

@@ -155,7 +155,7 @@ public class MEAvatar : MonoBehaviour
 			m_HeadAccessory.SetTexture("_MainTex", a_texture);
 			if(m_color_headset_0 != m_base_color_0)
 			{
-				setColorOfPart(a_toSet, m_base_color_0);
+				setColorOfPart(a_toSet, m_color_headset_0);
 			}
 			break;
 			
@@ -415,7 +415,7 @@ public class MEAvatar : MonoBehaviour
 				tmp_random.Add(anim.clip.name);
 		}
 
-		if(tmp_random.Count > 0)
+		if(tmp_random.Count > 0 && m_avatar_3d_asset != null)
 		{
 			if(a_queue && m_avatar_3d_asset.animation.isPlaying)
 			{

@@ -623,9 +623,10 @@ public class MEAvatarCreation: MonoBehaviour {
 							l_base = l_asset_index;
 						}
 					}else{
-						// With no saved name, the start position is Length-2, which equals the
-						// asset count. For nullable parts that is the empty slot.
-						if(!m_parts_name_asset.ContainsKey(l_asset_type) || m_parts_name_asset[l_asset_type] == string.Empty){
+						// With no saved name, a part that may be left out (ROBE and the nullable ones)
+						// starts at Length-2, the asset count: its empty slot. Required parts start at 0.
+						if((l_asset_type == MEAvatarParts.MEAVAT_ROBE || m_part_can_be_null.Contains(l_asset_type))
+							&& (!m_parts_name_asset.ContainsKey(l_asset_type) || m_parts_name_asset[l_asset_type] == string.Empty)){
 							l_base = l_asset_desc.Length-2;				
 						}
 					}
@@ -852,6 +853,7 @@ public class MEAvatarCreation: MonoBehaviour {
 						screenshot.Apply();
 						
 						byte[] bytes = screenshot.EncodeToPNG();
+						Destroy(screenshot);
 						
 						Dictionary<string, byte[]> form = new Dictionary<string, byte[]>();
 						form.Add("avatar_png", bytes);	
@@ -1057,7 +1059,8 @@ public class MEAvatarCreation: MonoBehaviour {
 			m_Avatar != null &&
 			m_AvatarCreationState == MEAvatarCState.MEAVATC_EDITLOADED &&
 			m_all_assets_to_build != null &&
-			m_asset_pos.ContainsKey(a_parts)
+			m_asset_pos.ContainsKey(a_parts) &&
+			m_all_assets_to_build[m_current_sex].ContainsKey(a_parts)
 		){
 			
 			int l_base_add = 0;

@@ -40,7 +40,7 @@ public class MEBundleManager : MonoBehaviour {
 			MEConsole.Log (a_bundle + " already loaded", false);
 			return true;
 		}
-		// Set before any branch, so a failed File.Exists check leaves the bundle in LOADING.
+		// Set before any branch; a failed load sets ERROR, so a later GetAssetBundle tries again.
 		a_bundle.SetState (MEBundle.BundleState.LOADING);
 
 		// String de chargement
@@ -52,13 +52,16 @@ public class MEBundleManager : MonoBehaviour {
 			StartCoroutine(LoadBundleFromWWW(a_bundle.path, a_autoLoad));
 		}
 		else {
-			if (File.Exists(a_bundle.path) == false) {
+			// The path is the file URL that WWW takes; File and CreateFromFile take the file's own path.
+			string l_file = a_bundle.path.Replace("file://", "");
+			if (File.Exists(l_file) == false) {
 				Debug.Log (a_bundle.path);
 				MEConsole.Log ("[MEBundleManager] Bundle asset " + a_bundle.name + " not found - " + a_bundle.path, true);
+				a_bundle.SetState (MEBundle.BundleState.ERROR);
 				return false;
 			}
 			UnityEngine.Object[] assets = new UnityEngine.Object[0];
-			a_bundle.AssetBundle = AssetBundle.CreateFromFile (a_bundle.path);
+			a_bundle.AssetBundle = AssetBundle.CreateFromFile (l_file);
 			if (a_bundle.AssetBundle == null) {
 				MEConsole.Log ("Bundle is empty/null", true);
 				a_bundle.SetState (MEBundle.BundleState.ERROR);
@@ -152,8 +155,7 @@ public class MEBundleManager : MonoBehaviour {
 	/// </summary>
 	public static bool LoadBundle(string a_name) {
 		MEBundle inst = Instance.GetBundle (a_name);
-		Instance.LoadBundle (inst, true);
-		return false;
+		return Instance.LoadBundle (inst, true);
 	}
 
 	public static void UnloadBundle(string a_name, bool a_unloadAll = true) {

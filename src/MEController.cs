@@ -115,9 +115,8 @@ public class MEController : MonoBehaviour {
 			Vector3 velocity = Vector3.zero;
 			velocity.x += MEInput.Joystick.Direction.x * speed;
 			if (MEInput.Joystick.Direction.x != 0) {
-				// Truncates toward zero, so an analogue value such as 0.6 gives 0 and the last
-				// direction is kept.
-				m_lastInputDirection = (int) MEInput.Joystick.Direction.x;
+				// Only the sign is kept, so an analogue value such as 0.6 gives 1.
+				m_lastInputDirection = System.Math.Sign(MEInput.Joystick.Direction.x);
 			}
 
 			if (!Grounded && m_state == CONTROLLER_STATE_t.WALLJUMPING) {
@@ -148,9 +147,8 @@ public class MEController : MonoBehaviour {
 			}
 			else 
 			{
-				// Moves by velocity per frame, not scaled by delta time, so the distance per
-				// second depends on the frame rate.
-				rigidbody.position += velocity;
+				// Moves by velocity per second, scaled by the frame's delta time.
+				rigidbody.position += velocity * Time.deltaTime;
 			}
 		}
 		//------------------------------------------------
@@ -269,10 +267,9 @@ public class MEController : MonoBehaviour {
 				SetGround(a_collision.collider);
 				m_state = CONTROLLER_STATE_t.IDLE;
 				m_contact.type = ContactType.GROUND;
-				// Position and normal come from the first contact point even when a later point is
-				// the one that matched.
-				m_contact.position = a_collision.contacts[0].point;
-				m_contact.normal = a_collision.contacts[0].normal;
+				// Position and normal come from the contact point that matched.
+				m_contact.position = contact.point;
+				m_contact.normal = contact.normal;
 			} else if (!Grounded) {
 				// 地面に足が着いてない＋壁に当たっている＝＞横スクに切り替え
 				m_state = CONTROLLER_STATE_t.WALLSLIDING;

@@ -38,6 +38,14 @@ public class AvatarSoundTests
 		return l_prefs;
 	}
 
+	/// <summary>
+	/// The tint a part's shader gets; the engine stand-in keeps material colours write-only, as no script reads them back.
+	/// </summary>
+	static Color TargetColor(Material a_material)
+	{
+		return ((Dictionary<string, Color>)typeof(Material).GetField("m_colors", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(a_material))["_TargetColor"];
+	}
+
 	[Fact]
 	public void ServerPrefsShowTheAvatarAndTheEditorBuildsThemBack()
 	{
@@ -86,6 +94,7 @@ public class AvatarSoundTests
 		{
 			GameServer.Player l_player = TestGame.AddPlayer(l_server);
 			TestGame.Start(l_server);
+			MEAvatarCreation.m_Avatar.m_HeadAccessory = new Material();
 			MEProfile.Avatar = "2,1,0,0,2";
 			TestGame.LogIn();
 			WaitAvatar(MEAvatarCState.MEAVATC_LOADED);
@@ -96,6 +105,9 @@ public class AvatarSoundTests
 			l_editor.startLoadEditor();
 			WaitAvatar(MEAvatarCState.MEAVATC_EDITLOADED);
 			l_editor.changeSex(MEAvatarSex.MEAVAT_MAN);
+			// The robe has assets for a woman only: a man's robe does not change.
+			l_editor.changeSelectedPart(MEAvatarParts.MEAVAT_ROBE);
+			l_editor.changePart(1);
 			l_editor.changeSelectedPart(MEAvatarParts.MEAVAT_HAT);
 			l_editor.changePart(-1);
 			l_editor.changeSelectedPart(MEAvatarParts.MEAVAT_HAIR);
@@ -108,6 +120,8 @@ public class AvatarSoundTests
 			Assert.Equal(string.Empty, l_player.Avatar["avatar_hat_id"]);
 			Assert.Equal("hair1", l_player.Avatar["avatar_hair_id"]);
 			WaitAvatar(MEAvatarCState.MEAVATC_LOADED);
+			// The head accessory keeps the skin's tint when its texture is set again.
+			Assert.Equal(new Color(0.859f, 0.918f, 0.910f), TargetColor(MEAvatarCreation.m_Avatar.m_HeadAccessory));
 
 			l_editor.randomAvatar();
 			l_editor.buildAvatar();
@@ -119,6 +133,14 @@ public class AvatarSoundTests
 			l_editor.resetAvatar();
 			l_editor.buildAvatar();
 			Assert.Equal("1,0,0,0,0;0,hat0;1,hair0;3,eyes0;4,nose0;5,beard0;6,mouth0;7,head0;8,body0;9,legs0;10,necklace0", MEProfile.Avatar);
+
+			// With no saved parts, the editor starts the required parts on their first asset and the others empty.
+			WaitAvatar(MEAvatarCState.MEAVATC_LOADED);
+			MEAbstractConnection.Logout(true);
+			l_editor.startLoadEditor();
+			WaitAvatar(MEAvatarCState.MEAVATC_EDITLOADED);
+			l_editor.buildAvatar();
+			Assert.Equal("1,0,0,0,0;1,hair0;3,eyes0;4,nose0;6,mouth0;7,head0;8,body0;9,legs0", MEProfile.Avatar);
 		}
 		finally
 		{
@@ -127,7 +149,7 @@ public class AvatarSoundTests
 	}
 
 	[Fact]
-	public void AnUncompressedBundleLoadsFromItsFileOnAndroid()
+	public void AnUncompressedBundleLoadsFromItsFile()
 	{
 		TestGame.Reset();
 		EngineLoop.Platform = RuntimePlatform.Android;
@@ -143,6 +165,9 @@ public class AvatarSoundTests
 
 		MEBundleManager.UnloadBundle("avatarBundle_WebPlayer");
 		Assert.False(l_bundle.IsLoaded);
+		// On the desktop its path is a file URL, and the file it names is read.
+		EngineLoop.Platform = RuntimePlatform.LinuxPlayer;
+		Assert.True(MEBundleManager.Instance.LoadBundle(l_bundle));
 		Assert.False(MEBundleManager.Instance.LoadBundle(new MEBundle("missing") { isCompressed = false }));
 	}
 

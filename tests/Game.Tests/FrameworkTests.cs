@@ -220,6 +220,12 @@ public class FrameworkTests
 		TestGame.Control("IDLE_0");
 		EngineLoop.RunFor(0.25f);
 		TestGame.Control("IDLE_1");
+		// Not rolling, a held direction moves the player m_speed units a second.
+		EngineLoop.KeyDown(KeyCode.RightArrow);
+		EngineLoop.RunFor(1f);
+		Assert.InRange(l_object.transform.position.x, 5.5f, 6f);
+		EngineLoop.KeyUp(KeyCode.RightArrow);
+		EngineLoop.Frame();
 
 		EngineLoop.KeyDown(KeyCode.LeftControl);
 		EngineLoop.KeyDown(KeyCode.RightArrow);

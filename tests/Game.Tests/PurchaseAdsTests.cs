@@ -49,6 +49,14 @@ public class PurchaseAdsTests
 			TapjoyPlugin.EarnTapPoints(25);
 			Assert.True(EngineLoop.RunUntil(() => MEProfile.Money == 625));
 			Assert.Equal("Vous avez gagne 25 credits", MEMenu.GetPopup("Tapjoy").text.text);
+			// MEAds made again (a scene reload): the points are credited once, by the new one.
+			GameObject l_ads = GameObject.Find("MEAds");
+			UnityEngine.Object.Instantiate(l_ads);
+			UnityEngine.Object.Destroy(l_ads);
+			EngineLoop.Frame();
+			TapjoyPlugin.EarnTapPoints(25);
+			EngineLoop.Frames(3);
+			Assert.Equal(650, MEProfile.Money);
 
 			// A guest's paid credits and points are kept on the device.
 			MEAbstractConnection.Logout(true);
