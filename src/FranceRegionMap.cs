@@ -162,6 +162,10 @@ public class FranceRegionMap : MonoBehaviour
         {
             m_current_region = 0;
         }
+        if (m_current_region > (int)FranceRegion.REGION_RHONE_ALPES)
+        {
+            m_current_region = (int)FranceRegion.REGION_RHONE_ALPES;
+        }
     }
 	
 	public List<string> getListOfRegion()
@@ -219,7 +223,7 @@ public class FranceRegionMap : MonoBehaviour
 	
 	public string getCurrentRegionName()
 	{
-		int l_index = getCurrentRegionCalibrate();
+		int l_index = isDomTomSelected() ? 9 : getCurrentRegionCalibrate();
 		if (l_index >= 0 && l_index < m_listRegionString.Count)
 		    return m_listRegionString[l_index];
         return string.Empty;

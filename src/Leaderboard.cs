@@ -92,10 +92,13 @@ public class Leaderboard : MonoBehaviour
 			return ;
 		}
 		
-		// A load that begins at the first region starts the list afresh; the chain then appends each
-		// next region. The drawing code reads it by position, three rows per region.
+		// A load that begins at the first region starts the list afresh, one that begins at a later
+		// region drops the rows from that region on; the chain then appends each next region. The
+		// drawing code reads it by position, three rows per region.
 		if (m_leaderboard_region == null || m_region == FranceRegion.REGION_ALSACE)
 			m_leaderboard_region = new List<LeaderBoardPlayer>();
+		else if (m_leaderboard_region.Count > 3 * (int)m_region)
+			m_leaderboard_region.RemoveRange(3 * (int)m_region, m_leaderboard_region.Count - 3 * (int)m_region);
 		
 		string[]	results										= a_connect.m_result.Split(sep_1);
 		bool first = true;
@@ -284,7 +287,7 @@ public class Leaderboard : MonoBehaviour
 		if ((int)m_region > 26)
 			m_region = FranceRegion.REGION_ALSACE;
 		
-		loadLeaderBoardByRegion(20, m_region);
+		loadLeaderBoardByRegion(3, m_region);
 	}
 	
 	public int getCurrentRegion() 
@@ -410,10 +413,12 @@ public class Leaderboard : MonoBehaviour
 				int temp = 0;
 				int l_nameIndex = 0;
 				// Takes three rows from m_leaderboard_region for each region, in the order they were
-				// loaded, under the region's name; the overseas regions share one name. If the list has
-				// fewer than three rows per region, the indexer throws.
+				// loaded, under the region's name; the overseas regions share one name. The regions past
+				// the rows loaded (an empty reply ends the chain) are not drawn.
 				foreach (FranceRegion l_region in Enum.GetValues(typeof(FranceRegion)))
 				{
+					if (m_leaderboard_region == null || temp + 3 > m_leaderboard_region.Count)
+						break;
 					bool l_overseas = l_region == FranceRegion.REGION_GUADELOUPE || l_region == FranceRegion.REGION_GUYANE
 						|| l_region == FranceRegion.REGION_MARTINIQUE || l_region == FranceRegion.REGION_MAYOTTE || l_region == FranceRegion.REGION_REUNION;
 					string name = FranceRegionMap.m_instance.getListOfRegion()[l_overseas ? 9 : l_nameIndex];
@@ -476,7 +481,7 @@ public class Leaderboard : MonoBehaviour
 					GUILayout.Label(firstPlayer.m_name, MEMenu.GUISkin.GetStyle("Classement_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.4f));
 					GUILayout.Label(firstPlayer.m_cumulscore.ToString() + "€", MEMenu.GUISkin.GetStyle("Classement_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.2f));
 					GUILayout.Label(string.Format ("{0:D2}h:{1:D2}m:{2:D2}s", 
-        												firstPlayer.m_formmatedcumultime.Hours, 
+        												(int)firstPlayer.m_formmatedcumultime.TotalHours, 
         												firstPlayer.m_formmatedcumultime.Minutes,
         												firstPlayer.m_formmatedcumultime.Seconds), MEMenu.GUISkin.GetStyle("Classement_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.25f));
 					GUILayout.EndHorizontal();
@@ -551,7 +556,7 @@ public class Leaderboard : MonoBehaviour
 					GUILayout.Label(pair.Value.m_name, MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.4f));
 					GUILayout.Label(pair.Value.m_cumulscore.ToString() + "€", MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.2f));
 					GUILayout.Label(string.Format ("{0:D2}h:{1:D2}m:{2:D2}s", 
-        												pair.Value.m_formmatedcumultime.Hours, 
+        												(int)pair.Value.m_formmatedcumultime.TotalHours, 
         												pair.Value.m_formmatedcumultime.Minutes,
         												pair.Value.m_formmatedcumultime.Seconds), MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.25f));
 					GUILayout.EndHorizontal();
@@ -572,10 +577,10 @@ public class Leaderboard : MonoBehaviour
 					GUILayout.Label(string.Empty, MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.05f));
 					GUILayout.Label(firstPlayer.m_name, MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.4f));
 					GUILayout.Label(firstPlayer.m_cumulscore.ToString() + "€", MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.2f));
-					// Hours comes from the TimeSpan's Hours part, so whole days are dropped. For
-					// example, 90000 s shows as 01h:00m:00s.
+					// Hours are the whole hours of the total time, days included. For example,
+					// 90000 s shows as 25h:00m:00s.
 					GUILayout.Label(string.Format ("{0:D2}h:{1:D2}m:{2:D2}s", 
-        												firstPlayer.m_formmatedcumultime.Hours, 
+        												(int)firstPlayer.m_formmatedcumultime.TotalHours, 
         												firstPlayer.m_formmatedcumultime.Minutes,
         												firstPlayer.m_formmatedcumultime.Seconds), MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.25f));
 					GUILayout.EndHorizontal();
@@ -647,7 +652,7 @@ public class Leaderboard : MonoBehaviour
 					GUILayout.Label(pair.Value.m_name, MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.4f));
 					GUILayout.Label(pair.Value.m_cumulscore.ToString() + "€", MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.2f));
 					GUILayout.Label(string.Format ("{0:D2}h:{1:D2}m:{2:D2}s", 
-        												pair.Value.m_formmatedcumultime.Hours, 
+        												(int)pair.Value.m_formmatedcumultime.TotalHours, 
         												pair.Value.m_formmatedcumultime.Minutes,
         												pair.Value.m_formmatedcumultime.Seconds), MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.25f));
 					GUILayout.EndHorizontal();
@@ -668,7 +673,7 @@ public class Leaderboard : MonoBehaviour
 					GUILayout.Label(firstPlayer.m_name, MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.4f));
 					GUILayout.Label(firstPlayer.m_cumulscore.ToString() + "€", MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.2f));
 					GUILayout.Label(string.Format ("{0:D2}h:{1:D2}m:{2:D2}s", 
-        												firstPlayer.m_formmatedcumultime.Hours, 
+        												(int)firstPlayer.m_formmatedcumultime.TotalHours, 
         												firstPlayer.m_formmatedcumultime.Minutes,
         												firstPlayer.m_formmatedcumultime.Seconds), MEMenu.GUISkin.GetStyle("Questions_Table_Row_txt"), GUILayout.Width(cur_rect.width * 0.25f));
 					GUILayout.EndHorizontal();

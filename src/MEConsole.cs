@@ -186,13 +186,14 @@ public class MEConsole : MonoBehaviour
             }
         }
        
+        GUI.SetNextControlName("MEConsoleInput");
         m_inputString = GUI.TextField(m_inputAreaRect,m_inputString);
         if (MEngine.DeviceType== MEDeviceType.Android || 
            MEngine.DeviceType== MEDeviceType.iOs)
         {
-            // On mobile any text change submits at once, so input is sent after each edit rather
-            // than on Return.
-            if (GUI.changed)
+            // On mobile the text changes with each typed character, so the input is sent once the
+            // field has lost the focus (the keyboard is closed) rather than on Return.
+            if (m_inputString != string.Empty && GUI.GetNameOfFocusedControl() != "MEConsoleInput")
             {
                 // SendMessage is the Unity call on this object, so a typed name such as "help"
                 // invokes the console method of that name.
@@ -203,7 +204,7 @@ public class MEConsole : MonoBehaviour
         else
         {
             
-            if (Event.current.isKey &&
+            if (Event.current.type == EventType.KeyDown &&
                 Event.current.keyCode == KeyCode.Return )
             {
                 SendMessage(m_inputString);

@@ -40,6 +40,9 @@ public class MEGUIElement
 	//MEComboBox qui permet d'avoir les listes déroulantes ( on ne la serialize pas )
 	private MEComboBox m_comboBox;
 
+	// Hover background of the select box, made on its first draw and kept for the next ones
+	private Texture2D m_hoverTexture;
+
     
 	/// <summary>
 	/// Type de l'élément (ELEMENT_TYPE_t)
@@ -231,8 +234,9 @@ public class MEGUIElement
         }
 
         // In the editor the style is copied before scaling so the shared skin style is not
-        // changed. It is copied and scaled again on every call, so the font size compounds across
-        // calls.
+        // changed, and the element's own style is put back after drawing, so the scale does not
+        // compound across calls.
+        GUIStyle l_editorStyle = style;
         if (a_editor && style != null)
         {
             style = new GUIStyle(style);
@@ -407,15 +411,14 @@ public class MEGUIElement
 
 						// Flick inertia: after release the speed moves one unit toward zero each
 						// Repaint. Starting at 5, the list moves a further 4+3+2+1 = 10 pixels. A
-						// fractional speed overshoots zero and keeps swapping sign without ever
-						// stopping.
+						// fractional speed stops at zero.
 						if(scrollSpeed > 0)
 						{
-							scrollSpeed--;
+							scrollSpeed = Mathf.Max(scrollSpeed - 1, 0);
 						}
 						else
 						{
-							scrollSpeed++;
+							scrollSpeed = Mathf.Min(scrollSpeed + 1, 0);
 						}
 						
 						scroll.y += scrollSpeed;
@@ -472,14 +475,14 @@ public class MEGUIElement
                         if (l_page != targetComponent)
                         {
 							// A temporary button is built for each page on every GUI event.
-							// Init(null) gives it the skin's button style, which the next line's
+							// Init(null) gives it the skin's button style, which the page list's
 							// style then replaces.
 							MEGUIElement lElement = new MEGUIElement(l_page.GetPageTitle());
 							lElement.type = ELEMENT_TYPE_t.BUTTON;
 							lElement.btype = BUTTON_TYPE_t.GOTO_PAGE;
-							lElement.style = style;
 						
 							lElement.Init(null);
+							lElement.style = style;
 							
                             // Clicks are ignored while the list is being dragged, so scrolling
                             // does not also open a page.
@@ -867,8 +870,12 @@ public class MEGUIElement
                         GUIStyle myStyle = new GUIStyle();
                         myStyle.normal.textColor = Color.white;
                         GUIStyleState boxStyle = myStyle.onHover;
-                        // A new texture is created on every GUI event for the hover background.
-                        Texture2D texture2 = new Texture2D (2, 2); 
+                        // The hover background is made once, not on every GUI event.
+                        if (m_hoverTexture == null)
+                        {
+                            m_hoverTexture = new Texture2D (2, 2);
+                        }
+                        Texture2D texture2 = m_hoverTexture; 
                         myStyle.hover.background = texture2;
                         boxStyle.background = texture2;
                         myStyle.padding.right = myStyle.padding.left = myStyle.padding.bottom = myStyle.padding.top = 4;
@@ -965,6 +972,10 @@ public class MEGUIElement
         if (!MEMenu.IsReady || l_state == ELEMENT_STATE_t.LOCKED)
         {
             l_returnValue = false;
+        }
+        if (a_editor && l_editorStyle != null)
+        {
+            style = l_editorStyle;
         }
         return l_returnValue;
     }

@@ -124,6 +124,13 @@ public class FrameworkTests
 		EngineLoop.MouseUp(500, 600);
 		EngineLoop.Step();
 		Assert.Equal(l_top - 100f, TestGame.Control("[Test] console only").Rect.y);
+
+		// On a phone the command goes once the field has lost the focus.
+		EngineLoop.Platform = RuntimePlatform.Android;
+		Command("Hit");
+		EngineLoop.Click(500, 700);
+		EngineLoop.Step();
+		Assert.Equal(2, l_probe.m_calls);
 	}
 
 	[Fact]
@@ -157,6 +164,16 @@ public class FrameworkTests
 		Assert.Equal("france", l_map.getCurrentBgTexture().name);
 		Assert.Same(l_map.getCurrentRegionTexture(), l_map.getCurrentMetropoleBgTexture());
 		Assert.Null(l_map.getCurrentDomTomBgTexture());
+
+		// A drag released after a fractional move comes to rest.
+		EngineLoop.RunFor(0.3f);
+		EngineLoop.MouseDown(395, 200);
+		EngineLoop.MouseMove(395, 199.5f);
+		EngineLoop.MouseUp(395, 199.5f);
+		EngineLoop.Frames(5);
+		float l_y = TestGame.Control("Île-de-France").Rect.y;
+		EngineLoop.Frame();
+		Assert.Equal(l_y, TestGame.Control("Île-de-France").Rect.y);
 	}
 
 	[Fact]
@@ -168,6 +185,7 @@ public class FrameworkTests
 		Main1000e.m_guestMode = false;
 		l_map.setCurrentRegion(FranceRegion.REGION_REUNION);
 		Assert.True(l_map.isDomTomSelected());
+		Assert.Equal("Collectivités d'outre-mer", l_map.getCurrentRegionName());
 		Assert.Equal("region_reunion", l_map.getCurrentDomTomBgTexture().name);
 		Assert.Equal("domtom", l_map.getCurrentBgTexture().name);
 		Assert.Null(l_map.getCurrentMetropoleBgTexture());

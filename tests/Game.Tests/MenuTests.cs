@@ -219,6 +219,12 @@ public class MenuTests
 		Assert.Null(EngineLoop.FindControl("Visible"));
 		TestGame.Click("Verrou");
 		Assert.Equal(1, l_probe.m_calls);
+
+		// Drawn in the editor at a font ratio, the element keeps its own style.
+		l_image.style = new GUIStyle { fontSize = 10 };
+		l_image.DisplayElement(l_image.rect, true, 2f);
+		l_image.DisplayElement(l_image.rect, true, 2f);
+		Assert.Equal(10, l_image.style.fontSize);
 	}
 
 	[Fact]
@@ -258,10 +264,13 @@ public class MenuTests
 		MenuProbe l_probe = Scene.Probe();
 		MEGUIElement l_mail = Scene.Element(ELEMENT_TYPE_t.TEXTFIELD, "MAIL", 10, 10);
 		MEGUIElement l_password = Scene.Element(ELEMENT_TYPE_t.PASSWORDFIELD, "PASSWORD", 10, 60);
-		l_mail.text = l_password.text = string.Empty;
+		MEGUIElement l_note = Scene.Element(ELEMENT_TYPE_t.TEXTAREA, "NOTE", 10, 110);
+		l_mail.text = l_password.text = l_note.text = string.Empty;
+		l_note.m_default_msg = "Votre message";
 		l_mail.modifiers.Add(Scene.Modifier(MODIFIER_TYPE_t.TEXT, l_probe, "Mail"));
 		l_password.modifiers.Add(Scene.Modifier(MODIFIER_TYPE_t.TEXT, l_probe, "m_password"));
-		MEMenu.GotoPage(Scene.Page("Login", l_mail, l_password));
+		l_note.modifiers.Add(Scene.Modifier(MODIFIER_TYPE_t.TEXT, l_probe, "m_said"));
+		MEMenu.GotoPage(Scene.Page("Login", l_mail, l_password, l_note));
 		EngineLoop.Frame();
 
 		EngineLoop.Click(100, 30);
@@ -272,6 +281,9 @@ public class MenuTests
 		Assert.Equal("bob@jeu.fr", l_probe.Mail);
 		Assert.Equal("s3cret", l_probe.m_password);
 		Assert.Equal("******", EngineLoop.LastControls.Last(a_c => a_c.Kind == "Label").Text);
+		// The unedited area shows its placeholder, which is not its text.
+		TestGame.Control("Votre message");
+		Assert.Equal(string.Empty, l_probe.m_said);
 	}
 
 	[Fact]
