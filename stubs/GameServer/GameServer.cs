@@ -117,9 +117,10 @@ public class GameServer : IDisposable
 			}
 			catch (Exception l_error)
 			{
+				// Also reached when the client has gone and the response is already closed: Abort
+				// does nothing then, where setting a status would throw on this thread.
 				Console.WriteLine("[GameServer] " + l_error);
-				l_context.Response.StatusCode = 500;
-				l_context.Response.Close();
+				l_context.Response.Abort();
 			}
 		}
 	}
