@@ -276,7 +276,8 @@ public class MEQuizz : MonoBehaviour
 		else
 		{
 			m_sequencesInstances.Add( new MEQuizzSequenceInstance(m_sequences[m_startSequence],m_questions) );
-			m_state = QUIZZ_STATE.READY_FOR_START;
+			// An instance refused for too few questions has no sequence; the game does not start.
+			m_state = CurrentQuizz.sequence != null ? QUIZZ_STATE.READY_FOR_START : QUIZZ_STATE.EMPTY;
 		}
 
 	    if (m_state == QUIZZ_STATE.READY_FOR_START)
@@ -479,14 +480,14 @@ public class MEQuizz : MonoBehaviour
 				{
 					m_sequencesInstances.Add(new MEQuizzSequenceInstance(m_sequences[CurrentQuizz.sequence.successNextSequenceId],m_questions  ) );
 					m_sequenceId++;
-					m_state = QUIZZ_STATE.READY_FORNEXTSEQ;
+					m_state = CurrentQuizz.sequence != null ? QUIZZ_STATE.READY_FORNEXTSEQ : QUIZZ_STATE.EMPTY;
 				}
 				Debug.LogWarning("Quizz state after = "+m_state);
 			}
 
 			// CurrentQuizz already refers to the new round here. This step is skipped while the
-			// download is still pending.
-			if (CurrentQuizz.sequence.quizzPage != null && m_state == QUIZZ_STATE.READY_FORNEXTSEQ)
+			// download is still pending, and when the new round was refused.
+			if (m_state == QUIZZ_STATE.READY_FORNEXTSEQ && CurrentQuizz.sequence.quizzPage != null)
 			{
 				MEMenu.GotoPage(CurrentQuizz.sequence.quizzPage);
 				CurrentQuizz.m_status = MEQuizzSequenceInstance.SequenceStatus.WAITING;

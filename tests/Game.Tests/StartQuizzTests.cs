@@ -230,6 +230,15 @@ public class StartQuizzTests
 		PlaySequence(l_quizz, 1);
 		Assert.True(l_quizz.IsComplete);
 		Assert.Equal(1120, MEProfile.Money);
+
+		// A round with too few questions of its level is refused: the game stops there, or does not start.
+		l_quizz.m_questions.RemoveAll(a_question => a_question.difficulty == MEQuestion.DIFFICULTY_t.MEDIUM);
+		l_quizz.StartQuizz();
+		PlaySequence(l_quizz, 3);
+		Assert.Equal(MEQuizz.QUIZZ_STATE.EMPTY, l_quizz.m_state);
+		l_quizz.m_questions.Clear();
+		l_quizz.StartQuizz();
+		Assert.Equal(MEQuizz.QUIZZ_STATE.EMPTY, l_quizz.m_state);
 	}
 
 	[Fact]
