@@ -875,9 +875,8 @@ public class MEGUIElement
                         {
                             m_hoverTexture = new Texture2D (2, 2);
                         }
-                        Texture2D texture2 = m_hoverTexture; 
-                        myStyle.hover.background = texture2;
-                        boxStyle.background = texture2;
+                        myStyle.hover.background = m_hoverTexture;
+                        boxStyle.background = m_hoverTexture;
                         myStyle.padding.right = myStyle.padding.left = myStyle.padding.bottom = myStyle.padding.top = 4;
                         // The combo box exists only after Init or the copy constructor for
                         // SELECTBOX. An index outside the list skips drawing entirely.
