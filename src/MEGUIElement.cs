@@ -1152,7 +1152,7 @@ public class MEGUIElement
                             // excluded from the row count.
                             l_tempMH = Mathf.Max(l_tempMH, 4 * style.CalcHeight(new GUIContent(p.GetPageTitle()), scrollRect.width) + style.border.top + style.border.bottom + style.padding.top + style.padding.bottom + style.margin.top + style.margin.bottom);
                         }
-                        scrollRect.height = (float)(l_tempMH * (l_pages.Length - 1));
+                        scrollRect.height = l_tempMH * (l_pages.Length - 1);
                     }
                     break;
             }
