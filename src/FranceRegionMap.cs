@@ -112,7 +112,7 @@ public class FranceRegionMap : MonoBehaviour
 
     public Texture getCurrentMetropoleBgTexture()
     {
-        if (m_listRegionTexture != null && m_current_region != 9 && m_current_region != 10 && m_current_region != 15 && m_current_region != 16 && m_current_region != 25)
+        if (m_listRegionTexture != null && m_current_region != (int)FranceRegion.REGION_GUADELOUPE && m_current_region != (int)FranceRegion.REGION_GUYANE && m_current_region != (int)FranceRegion.REGION_MARTINIQUE && m_current_region != (int)FranceRegion.REGION_MAYOTTE && m_current_region != (int)FranceRegion.REGION_REUNION)
         {
             foreach (Region reg in m_listRegionTexture)
             {
@@ -127,7 +127,7 @@ public class FranceRegionMap : MonoBehaviour
 
     public bool isDomTomSelected()
     {
-        return m_current_region == 9 || m_current_region == 10 || m_current_region == 15 || m_current_region == 16 || m_current_region == 25;
+        return m_current_region == (int)FranceRegion.REGION_GUADELOUPE || m_current_region == (int)FranceRegion.REGION_GUYANE || m_current_region == (int)FranceRegion.REGION_MARTINIQUE || m_current_region == (int)FranceRegion.REGION_MAYOTTE || m_current_region == (int)FranceRegion.REGION_REUNION;
     }
 
 
@@ -135,7 +135,7 @@ public class FranceRegionMap : MonoBehaviour
     {
         if (m_listRegionTexture != null)
         {
-            if(m_current_region == 9 || m_current_region == 10 || m_current_region == 15 || m_current_region == 16 || m_current_region == 25)
+            if(m_current_region == (int)FranceRegion.REGION_GUADELOUPE || m_current_region == (int)FranceRegion.REGION_GUYANE || m_current_region == (int)FranceRegion.REGION_MARTINIQUE || m_current_region == (int)FranceRegion.REGION_MAYOTTE || m_current_region == (int)FranceRegion.REGION_REUNION)
             {
                 foreach (Region reg in m_listRegionTexture)
                 {
