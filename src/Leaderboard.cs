@@ -276,7 +276,7 @@ public class Leaderboard : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Wraps around at both ends. A value below 0 goes to REGION_RHONE_ALPES, and a value above 26
+	/// Wraps around at both ends. A value below 0 goes to REGION_RHONE_ALPES, and a value above it
 	/// goes to REGION_ALSACE. Only a single overshoot is corrected.
 	/// </summary>
 	public void changeRegion(int a_pas) 
@@ -284,7 +284,7 @@ public class Leaderboard : MonoBehaviour
 		m_region = m_region + a_pas;
 		if (m_region < 0)
 			m_region = FranceRegion.REGION_RHONE_ALPES;
-		if ((int)m_region > 26)
+		if (m_region > FranceRegion.REGION_RHONE_ALPES)
 			m_region = FranceRegion.REGION_ALSACE;
 		
 		loadLeaderBoardByRegion(3, m_region);
