@@ -410,14 +410,14 @@ public class Leaderboard : MonoBehaviour
 				/* BEGIN HEADER */
 				GUILayout.BeginVertical();
 
-				int temp = 0;
+				int l_rowIndex = 0;
 				int l_nameIndex = 0;
 				// Takes three rows from m_leaderboard_region for each region, in the order they were
 				// loaded, under the region's name; the overseas regions share one name. The regions past
 				// the rows loaded (an empty reply ends the chain) are not drawn.
 				foreach (FranceRegion l_region in Enum.GetValues(typeof(FranceRegion)))
 				{
-					if (m_leaderboard_region == null || temp + 3 > m_leaderboard_region.Count)
+					if (m_leaderboard_region == null || l_rowIndex + 3 > m_leaderboard_region.Count)
 						break;
 					bool l_overseas = l_region == FranceRegion.REGION_GUADELOUPE || l_region == FranceRegion.REGION_GUYANE
 						|| l_region == FranceRegion.REGION_MARTINIQUE || l_region == FranceRegion.REGION_MAYOTTE || l_region == FranceRegion.REGION_REUNION;
@@ -437,8 +437,8 @@ public class Leaderboard : MonoBehaviour
 				// j is used as the rank shown in each row, from 1 to 3.
 				for (int j = 1; j < 4; j++) 
 				{
-					LeaderBoardPlayer player = m_leaderboard_region[temp];
-					temp++;
+					LeaderBoardPlayer player = m_leaderboard_region[l_rowIndex];
+					l_rowIndex++;
 
 					if (player == null) {
 						MEConsole.Log("NULL PLAYER" + player + " " + firstPlayer,false);
