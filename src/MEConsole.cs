@@ -115,10 +115,10 @@ public class MEConsole : MonoBehaviour
             }
             
             m_displayString = string.Empty;
-            foreach (var l_l in m_logs) 
+            foreach (var l_log in m_logs) 
             {
                 // Prepended so the newest log appears first.
-                m_displayString = l_l +System.Environment.NewLine+m_displayString ;   
+                m_displayString = l_log +System.Environment.NewLine+m_displayString ;   
             }                        
             GUI.changed = true;
         }
