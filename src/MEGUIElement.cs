@@ -1249,7 +1249,7 @@ public class MEGUIElement
     private ELEMENT_STATE_t CheckModifiers()
     {
 		ELEMENT_STATE_t l_state = ELEMENT_STATE_t.ENABLED;
-		ELEMENT_STATE_t boolState = ELEMENT_STATE_t.ENABLED;
+		ELEMENT_STATE_t l_enableState = ELEMENT_STATE_t.ENABLED;
         foreach (MEModifier mod in modifiers)
         {
             switch (mod.mtype)
@@ -1257,7 +1257,7 @@ public class MEGUIElement
                 case MODIFIER_TYPE_t.ENABLE:
 					if(!mod.GetBoolValue())
 					{
-						boolState = ELEMENT_STATE_t.DISABLED;
+						l_enableState = ELEMENT_STATE_t.DISABLED;
 					}
                     break;
 
@@ -1315,9 +1315,9 @@ public class MEGUIElement
                     break;
             }
         }
-		if(l_state == ELEMENT_STATE_t.ENABLED && boolState != ELEMENT_STATE_t.ENABLED)
+		if(l_state == ELEMENT_STATE_t.ENABLED && l_enableState != ELEMENT_STATE_t.ENABLED)
 		{
-			l_state = boolState;
+			l_state = l_enableState;
 		}
 		return l_state;
     }
