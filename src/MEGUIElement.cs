@@ -875,9 +875,8 @@ public class MEGUIElement
                         {
                             m_hoverTexture = new Texture2D (2, 2);
                         }
-                        Texture2D texture2 = m_hoverTexture; 
-                        myStyle.hover.background = texture2;
-                        boxStyle.background = texture2;
+                        myStyle.hover.background = m_hoverTexture;
+                        boxStyle.background = m_hoverTexture;
                         myStyle.padding.right = myStyle.padding.left = myStyle.padding.bottom = myStyle.padding.top = 4;
                         // The combo box exists only after Init or the copy constructor for
                         // SELECTBOX. An index outside the list skips drawing entirely.
@@ -1153,7 +1152,7 @@ public class MEGUIElement
                             // excluded from the row count.
                             l_tempMH = Mathf.Max(l_tempMH, 4 * style.CalcHeight(new GUIContent(p.GetPageTitle()), scrollRect.width) + style.border.top + style.border.bottom + style.padding.top + style.padding.bottom + style.margin.top + style.margin.bottom);
                         }
-                        scrollRect.height = (float)(l_tempMH * (l_pages.Length - 1));
+                        scrollRect.height = l_tempMH * (l_pages.Length - 1);
                     }
                     break;
             }
@@ -1250,7 +1249,7 @@ public class MEGUIElement
     private ELEMENT_STATE_t CheckModifiers()
     {
 		ELEMENT_STATE_t l_state = ELEMENT_STATE_t.ENABLED;
-		ELEMENT_STATE_t boolState = ELEMENT_STATE_t.ENABLED;
+		ELEMENT_STATE_t l_enableState = ELEMENT_STATE_t.ENABLED;
         foreach (MEModifier mod in modifiers)
         {
             switch (mod.mtype)
@@ -1258,7 +1257,7 @@ public class MEGUIElement
                 case MODIFIER_TYPE_t.ENABLE:
 					if(!mod.GetBoolValue())
 					{
-						boolState = ELEMENT_STATE_t.DISABLED;
+						l_enableState = ELEMENT_STATE_t.DISABLED;
 					}
                     break;
 
@@ -1316,9 +1315,9 @@ public class MEGUIElement
                     break;
             }
         }
-		if(l_state == ELEMENT_STATE_t.ENABLED && boolState != ELEMENT_STATE_t.ENABLED)
+		if(l_state == ELEMENT_STATE_t.ENABLED && l_enableState != ELEMENT_STATE_t.ENABLED)
 		{
-			l_state = boolState;
+			l_state = l_enableState;
 		}
 		return l_state;
     }
