@@ -65,9 +65,9 @@ public class MEMoney : MonoBehaviour
 		}
 		else
 		{
-			Dictionary<string,string>	a_params = new Dictionary<string, string>();
-			a_params.Add ("spend", a_value.ToString());
-			MEServerDialog.Instance.computeCommand("spend_money", spendMoneyCB, a_params);
+			Dictionary<string,string>	l_params = new Dictionary<string, string>();
+			l_params.Add ("spend", a_value.ToString());
+			MEServerDialog.Instance.computeCommand("spend_money", spendMoneyCB, l_params);
 		}
 	}
 
@@ -107,9 +107,9 @@ public class MEMoney : MonoBehaviour
 	{
 		MEConsole.Log ("Error detected, canceling last spend_money action", true);
 
-		Dictionary<string,string>	a_params = new Dictionary<string, string>();
-		a_params.Add ("value", a_value.ToString());
-		MEServerDialog.Instance.computeCommand ("cancel_spend_money", onUpdateMoney, a_params);
+		Dictionary<string,string>	l_params = new Dictionary<string, string>();
+		l_params.Add ("value", a_value.ToString());
+		MEServerDialog.Instance.computeCommand ("cancel_spend_money", onUpdateMoney, l_params);
 	}
 
 	public static int getMoney()
@@ -131,10 +131,10 @@ public class MEMoney : MonoBehaviour
 		}
 		else
 		{
-			Dictionary<string,string>	a_params = new Dictionary<string, string>();
-			a_params.Add("value", a_value.ToString());
+			Dictionary<string,string>	l_params = new Dictionary<string, string>();
+			l_params.Add("value", a_value.ToString());
 
-			MEServerDialog.Instance.computeCommand("add_money", onBuyMoney, a_params);
+			MEServerDialog.Instance.computeCommand("add_money", onBuyMoney, l_params);
 		}
 	}
 
