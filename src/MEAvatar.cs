@@ -95,12 +95,12 @@ public class MEAvatar : MonoBehaviour
 		
 		// The model is loaded from a Resources folder, so it must ship under Resources at
 		// 3D/avatar or the cast fails on null.
-		GameObject test =(GameObject)Instantiate(Resources.Load("3D/avatar"));
+		GameObject l_avatar =(GameObject)Instantiate(Resources.Load("3D/avatar"));
 		
-		test.transform.parent = transform;
-		test.transform.position = new Vector3(0,0,0);
+		l_avatar.transform.parent = transform;
+		l_avatar.transform.position = new Vector3(0,0,0);
 
-		m_avatar_3d_asset = test;
+		m_avatar_3d_asset = l_avatar;
 	}
 	
 	
