@@ -477,13 +477,13 @@ public class MEAvatarCreation: MonoBehaviour {
 			}	
 		}
 		
-		ColorsSaveForEditor cse_base = m_colors_choice
+		ColorsSaveForEditor cse_hair = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_HAIR][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_HAIR]];
-		ColorsSaveForEditor cse_base_1 = m_colors_choice
+		ColorsSaveForEditor cse_skin = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_SKIN][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_SKIN]];
-		ColorsSaveForEditor cse_base_2 = m_colors_choice
+		ColorsSaveForEditor cse_beard = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_BEARD][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_BEARD]];
-		ColorsSaveForEditor cse_base_3 = m_colors_choice
+		ColorsSaveForEditor cse_eyes = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_EYES][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_EYES]];
 		
 		m_Avatar.m_current_sexe = m_current_sex;
@@ -499,21 +499,21 @@ public class MEAvatarCreation: MonoBehaviour {
 			case MEAvatarParts.MEAVAT_HAT:
 			case MEAvatarParts.MEAVAT_HAIR:
 				m_Avatar.setColorOfPart(l_part_name.Key,
-						cse_base.m_color_0,cse_base.m_color_1,cse_base.m_color_2);
+						cse_hair.m_color_0,cse_hair.m_color_1,cse_hair.m_color_2);
 				break;
 			case MEAvatarParts.MEAVAT_EYES:
 				m_Avatar.setColorOfPart(l_part_name.Key,
-						cse_base_3.m_color_0,cse_base_1.m_color_2,cse_base.m_color_0);
+						cse_eyes.m_color_0,cse_skin.m_color_2,cse_hair.m_color_0);
 				break;
 			case MEAvatarParts.MEAVAT_BEARD:
 				m_Avatar.setColorOfPart(l_part_name.Key,
-						cse_base_2.m_color_0,cse_base_2.m_color_1,cse_base_2.m_color_2);
+						cse_beard.m_color_0,cse_beard.m_color_1,cse_beard.m_color_2);
 				break;
 			default:
 				m_Avatar.setColorOfPart(l_part_name.Key,
-						cse_base_1.m_color_0,cse_base_1.m_color_1,cse_base_1.m_color_2);
+						cse_skin.m_color_0,cse_skin.m_color_1,cse_skin.m_color_2);
 				m_Avatar.setColorOfPart(l_part_name.Key,
-						cse_base_1.m_color_0,cse_base_1.m_color_1,cse_base_1.m_color_2);
+						cse_skin.m_color_0,cse_skin.m_color_1,cse_skin.m_color_2);
 				break;
 			}
 		}
@@ -568,13 +568,13 @@ public class MEAvatarCreation: MonoBehaviour {
 		
 		m_Avatar.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
 			
-		ColorsSaveForEditor cse_base = m_colors_choice
+		ColorsSaveForEditor cse_hair = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_HAIR][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_HAIR]];
-		ColorsSaveForEditor cse_base_1 = m_colors_choice
+		ColorsSaveForEditor cse_skin = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_SKIN][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_SKIN]];
-		ColorsSaveForEditor cse_base_2 = m_colors_choice
+		ColorsSaveForEditor cse_beard = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_BEARD][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_BEARD]];
-		ColorsSaveForEditor cse_base_3 = m_colors_choice
+		ColorsSaveForEditor cse_eyes = m_colors_choice
 			[MEAvatarColorParts.MEAVAT_COLOR_EYES][m_colors_choosen[MEAvatarColorParts.MEAVAT_COLOR_EYES]];
 		
 		foreach(string l_imporote_string in l_conteintbdlctr){
@@ -652,27 +652,27 @@ public class MEAvatarCreation: MonoBehaviour {
 					
 					case MEAvatarParts.MEAVAT_HAT:
 						m_Avatar.setColorOfPart(l_asset_type,
-							cse_base.m_color_0,cse_base.m_color_1,cse_base.m_color_2);
+							cse_hair.m_color_0,cse_hair.m_color_1,cse_hair.m_color_2);
 						break;
 					
 					case MEAvatarParts.MEAVAT_HAIR:
 						m_Avatar.setColorOfPart(l_asset_type,
-							cse_base.m_color_0,cse_base.m_color_1,cse_base.m_color_2);
+							cse_hair.m_color_0,cse_hair.m_color_1,cse_hair.m_color_2);
 						break;
 					
 					case MEAvatarParts.MEAVAT_EYES:
 						m_Avatar.setColorOfPart(l_asset_type,
-							cse_base_3.m_color_0,cse_base_1.m_color_2,cse_base.m_color_0);
+							cse_eyes.m_color_0,cse_skin.m_color_2,cse_hair.m_color_0);
 						break;
 						
 					case MEAvatarParts.MEAVAT_BEARD:
 						m_Avatar.setColorOfPart(l_asset_type,
-							cse_base_2.m_color_0,cse_base_2.m_color_1,cse_base_2.m_color_2);
+							cse_beard.m_color_0,cse_beard.m_color_1,cse_beard.m_color_2);
 						break;
 						
 					default:
 						m_Avatar.setColorOfPart(l_asset_type,
-							cse_base_1.m_color_0,cse_base_1.m_color_1,cse_base_1.m_color_2);
+							cse_skin.m_color_0,cse_skin.m_color_1,cse_skin.m_color_2);
 						break;	
 					}
 				}else{
