@@ -953,8 +953,8 @@ public class MEAvatarCreation: MonoBehaviour {
 	/// </summary>
 	public void requestBack(MEHttpConnection a_conn){
 		if(m_actions_callback != null){
-			foreach(Action<MEHttpConnection> js in m_actions_callback){
-				js(a_conn);
+			foreach(Action<MEHttpConnection> l_callback in m_actions_callback){
+				l_callback(a_conn);
 			}
 		}
 
