@@ -512,8 +512,6 @@ public class MEAvatarCreation: MonoBehaviour {
 			default:
 				m_Avatar.setColorOfPart(l_part_name.Key,
 						cse_skin.m_color_0,cse_skin.m_color_1,cse_skin.m_color_2);
-				m_Avatar.setColorOfPart(l_part_name.Key,
-						cse_skin.m_color_0,cse_skin.m_color_1,cse_skin.m_color_2);
 				break;
 			}
 		}
