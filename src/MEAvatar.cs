@@ -378,7 +378,7 @@ public class MEAvatar : MonoBehaviour
 		{
 			// With waitForEnd the clip is crossfaded in after the current one instead of cutting
 			// it off.
-			if(waitForEnd && m_avatar_3d_asset.animation.animation.isPlaying)
+			if(waitForEnd && m_avatar_3d_asset.animation.isPlaying)
 			{
 				m_avatar_3d_asset.animation.CrossFadeQueued(a_name);
 			}
