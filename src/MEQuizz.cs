@@ -88,9 +88,9 @@ public class MEQuizz : MonoBehaviour
 	/// The default is every difficulty flag combined. That exact mask skips the filter and counts
 	/// the whole list.
 	/// </summary>
-	public int GetQuestionCount(MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)))
+	public int GetQuestionCount(MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL)
 	{
-		if(a_difficulty==(MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT))
+		if(a_difficulty==MEQuestion.DIFFICULTY_ALL)
 		{
 			return m_questions.Count;
 		}
@@ -114,7 +114,7 @@ public class MEQuizz : MonoBehaviour
 		return null;
 	}
 	
-	public List<MEQuestion> FindQuestions(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)), MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
+	public List<MEQuestion> FindQuestions(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL, MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
 	{
 		return FindQuestions(m_questions, a_number,a_difficulty,a_sortMode,a_allowUGC);
 	}
@@ -124,7 +124,7 @@ public class MEQuizz : MonoBehaviour
 	/// when it matches the difficulty and either has no author or a_allowUGC is true. With the
 	/// default a_allowUGC of false, only questions with no author are returned.
 	/// </summary>
-	public static List<MEQuestion> FindQuestions(List<MEQuestion> a_questions, int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)), MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
+	public static List<MEQuestion> FindQuestions(List<MEQuestion> a_questions, int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL, MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
 	{
 		List<MEQuestion> l_foundQuestions = a_questions.FindAll(
 
@@ -1159,7 +1159,7 @@ public class MEQuizz : MonoBehaviour
 	/// When offline, it shows a popup, closes the game as a failure and returns without sending a
 	/// request.
 	/// </summary>
-	public void DownloadUGC(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)))
+	public void DownloadUGC(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL)
 	{
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{
