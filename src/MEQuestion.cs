@@ -44,7 +44,7 @@ public class MEQuestion {
     /// <summary>
     /// A question defaults to every difficulty bit set.
     /// </summary>
-    public const DIFFICULTY_t DIFFICULTY_ALL  = (DIFFICULTY_t) ( DIFFICULTY_t.NOOB | DIFFICULTY_t.EASY | DIFFICULTY_t.MEDIUM | DIFFICULTY_t.HARD | DIFFICULTY_t.EXPERT );
+    public const DIFFICULTY_t DIFFICULTY_ALL  = DIFFICULTY_t.NOOB | DIFFICULTY_t.EASY | DIFFICULTY_t.MEDIUM | DIFFICULTY_t.HARD | DIFFICULTY_t.EXPERT;
     public DIFFICULTY_t difficulty = DIFFICULTY_ALL;
     public int id = -1;
     public int[] stats = new int[4];
@@ -93,7 +93,7 @@ public class MEQuestion {
             // Only the single rightAnswer counts; with several entries set in rightAnswers, picks
             // of the others are not included. Example: stats {6,2,1,1} with rightAnswer _1 gives
             // 0.6.
-            return (float)(this.stats[(int)(rightAnswer)] / (float)(StatsTotalAnswers));
+            return this.stats[(int)(rightAnswer)] / (float)(StatsTotalAnswers);
         }
     }
 

@@ -317,10 +317,10 @@ public class MEQuizz : MonoBehaviour
 	/// </summary>
 	public void TransitionTimeout(float a_secondTimeout)
 	{
-		int index = (int)m_state == (int)QUIZZ_STATE.EMPTY ? 1 : m_sequenceId + (m_sequenceId > 1 ? 3 : 2);
+		int index = m_state == QUIZZ_STATE.EMPTY ? 1 : m_sequenceId + (m_sequenceId > 1 ? 3 : 2);
 		string eventText = "Etape_" + index;
 
-		if((int)m_state != (int)QUIZZ_STATE.EMPTY)
+		if(m_state != QUIZZ_STATE.EMPTY)
 		{
 			if(m_sequenceId == 2)
 			{
@@ -1103,7 +1103,7 @@ public class MEQuizz : MonoBehaviour
 				{
 					curQuest.authorId = "-1";
 				}
-				curQuest.difficulty = (MEQuestion.DIFFICULTY_t)(int)Enum.Parse(typeof(MEQuestion.DIFFICULTY_t), curNode.Attributes["difficulty"].Value);
+				curQuest.difficulty = (MEQuestion.DIFFICULTY_t)Enum.Parse(typeof(MEQuestion.DIFFICULTY_t), curNode.Attributes["difficulty"].Value);
 
 				for (int j = 0; j < 4; j++)
 				{
