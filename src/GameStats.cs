@@ -32,7 +32,7 @@ public class GameStats : IGameStats {
         foreach(QuestionDataStats l_question_data in a_list)
         {
             m_params.Add("stat_question_id_" + l_cpt, l_question_data.m_question_id.ToString());
-            m_params.Add("stat_question_isgood_" + l_cpt, l_question_data.m_good_answer == 0 ? "1" : "0");
+            m_params.Add("stat_question_isgood_" + l_cpt, l_question_data.m_good_answer == AnswerType.GOOD ? "1" : "0");
             m_params.Add("stat_question_is_time_out_" + l_cpt, l_question_data.m_good_answer == AnswerType.TIME_OUT ? "1" : "0");
             m_params.Add("stat_question_step_" + l_cpt, l_question_data.m_step.ToString());
             switch(l_question_data.m_step_name)
