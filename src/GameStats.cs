@@ -64,14 +64,14 @@ public class GameStats : IGameStats {
 
 	protected override void onStartSession() {
 
-        GameObject l_ponctuel_script  = GameObject.Find("MEQuizz");
+        GameObject l_quizzObject  = GameObject.Find("MEQuizz");
 
-        if (l_ponctuel_script == null)
+        if (l_quizzObject == null)
         {
             MEConsole.Log("GameStats: No Quizz SET", true);
         }
 
-        m_quizz_instance = l_ponctuel_script.GetComponent<MEQuizz>();
+        m_quizz_instance = l_quizzObject.GetComponent<MEQuizz>();
         if (m_quizz_instance == null)
         {
             MEConsole.Log("GameStats: Internal Quizz Error", true);
