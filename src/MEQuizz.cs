@@ -551,12 +551,12 @@ public class MEQuizz : MonoBehaviour
 			Debug.LogWarning("Win "+m_region+" ("+(int)m_region+")");
 			MELogs.Log(QUIZZ_PLAYER_ACTIONS.QUIZZ_WIN.ToString(), (int)m_region, false);
 			// if all sequence were successful
-			bool l_bB = true;
+			bool l_allWon = true;
 			// The game counts as perfect only when every round played was won. A win reached
 			// through a second chance is logged separately.
 			foreach (MEQuizzSequenceInstance l_seq in m_sequencesInstances)
-				l_bB &= l_seq.IsSuccessfull;
-			if (l_bB)
+				l_allWon &= l_seq.IsSuccessfull;
+			if (l_allWon)
 				MELogs.Log(QUIZZ_PLAYER_ACTIONS.QUIZZ_WIN_PERFECT.ToString(), string.Empty, false);
 			else
 				MELogs.Log(QUIZZ_PLAYER_ACTIONS.QUIZZ_WIN_SECONDCHANCE.ToString(), string.Empty, false);
@@ -904,20 +904,20 @@ public class MEQuizz : MonoBehaviour
 	
 	public GUIStyle SequenceStyle()
 	{
-		Color a_color = Color.white;
+		Color l_color = Color.white;
 		
 		if (CurrentQuizz != null)
 		{
 			switch(CurrentQuizz.sequence.title)
 			{
 			case "2/3 : Questions blanches":
-				a_color = Color.white;
+				l_color = Color.white;
 				break;
 			case "1/3 : Questions bleues":
-				a_color = Color.white;
+				l_color = Color.white;
 				break;
 			case "3/3 : Question rouge":
-				a_color = Color.white;
+				l_color = Color.white;
 				break;
 			default:
 				break;;
@@ -925,7 +925,7 @@ public class MEQuizz : MonoBehaviour
 		}
 		
 		GUIStyle l_style = MEMenu.GUISkin.GetStyle("Label Bold Centered");
-		l_style.normal.textColor = a_color;
+		l_style.normal.textColor = l_color;
 		return l_style;
 	}
 	
@@ -933,49 +933,49 @@ public class MEQuizz : MonoBehaviour
 	{
 		
 			
-		Color a_color = Color.white;
-		string a_string = string.Empty;
+		Color l_color = Color.white;
+		string l_title = string.Empty;
 
 		if(m_state == QUIZZ_STATE.EMPTY)
-			a_string =  m_sequences[m_startSequence].title;
+			l_title =  m_sequences[m_startSequence].title;
 
 		if (CurrentQuizz != null && CurrentQuizz.sequence != null)
 		{
 			if (CurrentQuizz.IsComplete)
 			{
 				if (CurrentQuizz.IsSuccessfull && CurrentQuizz.sequence.successNextSequenceId!=-1)
-					a_string = m_sequences[CurrentQuizz.sequence.successNextSequenceId].title;
+					l_title = m_sequences[CurrentQuizz.sequence.successNextSequenceId].title;
 				else if (!CurrentQuizz.IsSuccessfull && CurrentQuizz.sequence.failNextSequenceId!=-1)
-					a_string = m_sequences[CurrentQuizz.sequence.failNextSequenceId].title;
+					l_title = m_sequences[CurrentQuizz.sequence.failNextSequenceId].title;
 				else
-					a_string = CurrentQuizz.sequence.title;
+					l_title = CurrentQuizz.sequence.title;
 			}
 			else
-				a_string = CurrentQuizz.sequence.title;
+				l_title = CurrentQuizz.sequence.title;
 		}
 		else
 		{
-			a_string =  m_sequences[m_startSequence].title;
+			l_title =  m_sequences[m_startSequence].title;
 		}
 		
 		
-		switch(a_string)
+		switch(l_title)
 		{
 		case "2/3 : Questions blanches":
-			a_color = Color.white;
+			l_color = Color.white;
 			break;
 		case "1/3 : Questions bleues":
-			a_color = Color.white;
+			l_color = Color.white;
 			break;
 		case "3/3 : Question rouge":
-			a_color = Color.white;
+			l_color = Color.white;
 			break;
 		default:
 			break;;
 		}
 
 		GUIStyle l_style = MEMenu.GUISkin.GetStyle("LabelLeft2");
-		l_style.normal.textColor = a_color;
+		l_style.normal.textColor = l_color;
 		return l_style;
 	}
 	
