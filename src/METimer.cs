@@ -7,7 +7,7 @@ public class METimer : MonoBehaviour
 
     public bool m_running = false;
     int m_current_ticks = 0;
-    int m_delta_time = 0;
+    int m_last_tick_time = 0;
 
     /// <summary>
     /// Both delegates receive the timer itself as their argument.
@@ -44,7 +44,7 @@ public class METimer : MonoBehaviour
     public void startTimer()
     {
         // Start time in milliseconds, from the game time clock.
-        m_delta_time = (int)(Time.time * 1000.0f);
+        m_last_tick_time = (int)(Time.time * 1000.0f);
         m_running = true;
     }
 
@@ -61,11 +61,11 @@ public class METimer : MonoBehaviour
         {
             int l_t = (int)(Time.time * 1000.0f); // en ms
 
-            if ((l_t - m_delta_time) >= m_ms_time)
+            if ((l_t - m_last_tick_time) >= m_ms_time)
             {
                 // Advancing by the interval rather than to now keeps ticks from drifting; after a
                 // long frame only one tick fires per Update.
-                m_delta_time += m_ms_time;
+                m_last_tick_time += m_ms_time;
 
                 // With m_nb_ticks = 3 the tick handler fires three times, then a fourth tick fires
                 // together with complete, four intervals in all.
