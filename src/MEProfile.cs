@@ -467,9 +467,9 @@ public class MEProfile : MonoBehaviour
 			MEConsole.Log("     -" + common.ToString() + " ::: " + (isSecret ? "****" : GetValue(common)));
 		}
 		MEConsole.Log ("Profile custom data =");
-		foreach(MEProfile.CUSTOM_DATA		common in Instance.m_customFields)
+		foreach(MEProfile.CUSTOM_DATA		custom in Instance.m_customFields)
 		{
-			MEConsole.Log("     *" + common.name + " ::: " + common.value);
+			MEConsole.Log("     *" + custom.name + " ::: " + custom.value);
 		}
 	}
 }
