@@ -40,7 +40,7 @@ public class MEQuizzSequence
 }
 #endregion
 
-// C'est l'instantiation d'une sÃ©quence, contenant les inputs du joueur
+// C'est l'instantiation d'une séquence, contenant les inputs du joueur
 #region CLASS_MEQuizzSequenceInstance
 [System.Serializable]
 public class MEQuizzSequenceInstance
