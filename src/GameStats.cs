@@ -32,7 +32,7 @@ public class GameStats : IGameStats {
         foreach(QuestionDataStats l_question_data in a_list)
         {
             m_params.Add("stat_question_id_" + l_cpt, l_question_data.m_question_id.ToString());
-            m_params.Add("stat_question_isgood_" + l_cpt, l_question_data.m_good_answer == 0 ? "1" : "0");
+            m_params.Add("stat_question_isgood_" + l_cpt, l_question_data.m_good_answer == AnswerType.GOOD ? "1" : "0");
             m_params.Add("stat_question_is_time_out_" + l_cpt, l_question_data.m_good_answer == AnswerType.TIME_OUT ? "1" : "0");
             m_params.Add("stat_question_step_" + l_cpt, l_question_data.m_step.ToString());
             switch(l_question_data.m_step_name)
@@ -64,14 +64,14 @@ public class GameStats : IGameStats {
 
 	protected override void onStartSession() {
 
-        GameObject l_ponctuel_script  = GameObject.Find("MEQuizz");
+        GameObject l_quizzObject  = GameObject.Find("MEQuizz");
 
-        if (l_ponctuel_script == null)
+        if (l_quizzObject == null)
         {
             MEConsole.Log("GameStats: No Quizz SET", true);
         }
 
-        m_quizz_instance = l_ponctuel_script.GetComponent<MEQuizz>();
+        m_quizz_instance = l_quizzObject.GetComponent<MEQuizz>();
         if (m_quizz_instance == null)
         {
             MEConsole.Log("GameStats: Internal Quizz Error", true);

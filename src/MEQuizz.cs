@@ -88,9 +88,9 @@ public class MEQuizz : MonoBehaviour
 	/// The default is every difficulty flag combined. That exact mask skips the filter and counts
 	/// the whole list.
 	/// </summary>
-	public int GetQuestionCount(MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)))
+	public int GetQuestionCount(MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL)
 	{
-		if(a_difficulty==(MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT))
+		if(a_difficulty==MEQuestion.DIFFICULTY_ALL)
 		{
 			return m_questions.Count;
 		}
@@ -114,7 +114,7 @@ public class MEQuizz : MonoBehaviour
 		return null;
 	}
 	
-	public List<MEQuestion> FindQuestions(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)), MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
+	public List<MEQuestion> FindQuestions(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL, MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
 	{
 		return FindQuestions(m_questions, a_number,a_difficulty,a_sortMode,a_allowUGC);
 	}
@@ -124,7 +124,7 @@ public class MEQuizz : MonoBehaviour
 	/// when it matches the difficulty and either has no author or a_allowUGC is true. With the
 	/// default a_allowUGC of false, only questions with no author are returned.
 	/// </summary>
-	public static List<MEQuestion> FindQuestions(List<MEQuestion> a_questions, int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)), MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
+	public static List<MEQuestion> FindQuestions(List<MEQuestion> a_questions, int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL, MEQuestion.SORTMODE_t a_sortMode = MEQuestion.SORTMODE_t.RANDOM, bool a_allowUGC = false)
 	{
 		List<MEQuestion> l_foundQuestions = a_questions.FindAll(
 
@@ -317,10 +317,10 @@ public class MEQuizz : MonoBehaviour
 	/// </summary>
 	public void TransitionTimeout(float a_secondTimeout)
 	{
-		int index = (int)m_state == (int)QUIZZ_STATE.EMPTY ? 1 : m_sequenceId + (m_sequenceId > 1 ? 3 : 2);
+		int index = m_state == QUIZZ_STATE.EMPTY ? 1 : m_sequenceId + (m_sequenceId > 1 ? 3 : 2);
 		string eventText = "Etape_" + index;
 
-		if((int)m_state != (int)QUIZZ_STATE.EMPTY)
+		if(m_state != QUIZZ_STATE.EMPTY)
 		{
 			if(m_sequenceId == 2)
 			{
@@ -551,12 +551,12 @@ public class MEQuizz : MonoBehaviour
 			Debug.LogWarning("Win "+m_region+" ("+(int)m_region+")");
 			MELogs.Log(QUIZZ_PLAYER_ACTIONS.QUIZZ_WIN.ToString(), (int)m_region, false);
 			// if all sequence were successful
-			bool l_bB = true;
+			bool l_allWon = true;
 			// The game counts as perfect only when every round played was won. A win reached
 			// through a second chance is logged separately.
 			foreach (MEQuizzSequenceInstance l_seq in m_sequencesInstances)
-				l_bB &= l_seq.IsSuccessfull;
-			if (l_bB)
+				l_allWon &= l_seq.IsSuccessfull;
+			if (l_allWon)
 				MELogs.Log(QUIZZ_PLAYER_ACTIONS.QUIZZ_WIN_PERFECT.ToString(), string.Empty, false);
 			else
 				MELogs.Log(QUIZZ_PLAYER_ACTIONS.QUIZZ_WIN_SECONDCHANCE.ToString(), string.Empty, false);
@@ -904,20 +904,20 @@ public class MEQuizz : MonoBehaviour
 	
 	public GUIStyle SequenceStyle()
 	{
-		Color a_color = Color.white;
+		Color l_color = Color.white;
 		
 		if (CurrentQuizz != null)
 		{
 			switch(CurrentQuizz.sequence.title)
 			{
 			case "2/3 : Questions blanches":
-				a_color = Color.white;
+				l_color = Color.white;
 				break;
 			case "1/3 : Questions bleues":
-				a_color = Color.white;
+				l_color = Color.white;
 				break;
 			case "3/3 : Question rouge":
-				a_color = Color.white;
+				l_color = Color.white;
 				break;
 			default:
 				break;;
@@ -925,7 +925,7 @@ public class MEQuizz : MonoBehaviour
 		}
 		
 		GUIStyle l_style = MEMenu.GUISkin.GetStyle("Label Bold Centered");
-		l_style.normal.textColor = a_color;
+		l_style.normal.textColor = l_color;
 		return l_style;
 	}
 	
@@ -933,49 +933,49 @@ public class MEQuizz : MonoBehaviour
 	{
 		
 			
-		Color a_color = Color.white;
-		string a_string = string.Empty;
+		Color l_color = Color.white;
+		string l_title = string.Empty;
 
 		if(m_state == QUIZZ_STATE.EMPTY)
-			a_string =  m_sequences[m_startSequence].title;
+			l_title =  m_sequences[m_startSequence].title;
 
 		if (CurrentQuizz != null && CurrentQuizz.sequence != null)
 		{
 			if (CurrentQuizz.IsComplete)
 			{
 				if (CurrentQuizz.IsSuccessfull && CurrentQuizz.sequence.successNextSequenceId!=-1)
-					a_string = m_sequences[CurrentQuizz.sequence.successNextSequenceId].title;
+					l_title = m_sequences[CurrentQuizz.sequence.successNextSequenceId].title;
 				else if (!CurrentQuizz.IsSuccessfull && CurrentQuizz.sequence.failNextSequenceId!=-1)
-					a_string = m_sequences[CurrentQuizz.sequence.failNextSequenceId].title;
+					l_title = m_sequences[CurrentQuizz.sequence.failNextSequenceId].title;
 				else
-					a_string = CurrentQuizz.sequence.title;
+					l_title = CurrentQuizz.sequence.title;
 			}
 			else
-				a_string = CurrentQuizz.sequence.title;
+				l_title = CurrentQuizz.sequence.title;
 		}
 		else
 		{
-			a_string =  m_sequences[m_startSequence].title;
+			l_title =  m_sequences[m_startSequence].title;
 		}
 		
 		
-		switch(a_string)
+		switch(l_title)
 		{
 		case "2/3 : Questions blanches":
-			a_color = Color.white;
+			l_color = Color.white;
 			break;
 		case "1/3 : Questions bleues":
-			a_color = Color.white;
+			l_color = Color.white;
 			break;
 		case "3/3 : Question rouge":
-			a_color = Color.white;
+			l_color = Color.white;
 			break;
 		default:
 			break;;
 		}
 
 		GUIStyle l_style = MEMenu.GUISkin.GetStyle("LabelLeft2");
-		l_style.normal.textColor = a_color;
+		l_style.normal.textColor = l_color;
 		return l_style;
 	}
 	
@@ -1103,7 +1103,7 @@ public class MEQuizz : MonoBehaviour
 				{
 					curQuest.authorId = "-1";
 				}
-				curQuest.difficulty = (MEQuestion.DIFFICULTY_t)(int)Enum.Parse(typeof(MEQuestion.DIFFICULTY_t), curNode.Attributes["difficulty"].Value);
+				curQuest.difficulty = (MEQuestion.DIFFICULTY_t)Enum.Parse(typeof(MEQuestion.DIFFICULTY_t), curNode.Attributes["difficulty"].Value);
 
 				for (int j = 0; j < 4; j++)
 				{
@@ -1159,7 +1159,7 @@ public class MEQuizz : MonoBehaviour
 	/// When offline, it shows a popup, closes the game as a failure and returns without sending a
 	/// request.
 	/// </summary>
-	public void DownloadUGC(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = ((MEQuestion.DIFFICULTY_t)(MEQuestion.DIFFICULTY_t.NOOB|MEQuestion.DIFFICULTY_t.EASY|MEQuestion.DIFFICULTY_t.MEDIUM|MEQuestion.DIFFICULTY_t.HARD|MEQuestion.DIFFICULTY_t.EXPERT)))
+	public void DownloadUGC(int a_number = 1, MEQuestion.DIFFICULTY_t a_difficulty = MEQuestion.DIFFICULTY_ALL)
 	{
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{
