@@ -112,7 +112,7 @@ public class FranceRegionMap : MonoBehaviour
 
     public Texture getCurrentMetropoleBgTexture()
     {
-        if (m_listRegionTexture != null && m_current_region != (int)FranceRegion.REGION_GUADELOUPE && m_current_region != (int)FranceRegion.REGION_GUYANE && m_current_region != (int)FranceRegion.REGION_MARTINIQUE && m_current_region != (int)FranceRegion.REGION_MAYOTTE && m_current_region != (int)FranceRegion.REGION_REUNION)
+        if (m_listRegionTexture != null && !isDomTomSelected())
         {
             foreach (Region reg in m_listRegionTexture)
             {
@@ -135,7 +135,7 @@ public class FranceRegionMap : MonoBehaviour
     {
         if (m_listRegionTexture != null)
         {
-            if(m_current_region == (int)FranceRegion.REGION_GUADELOUPE || m_current_region == (int)FranceRegion.REGION_GUYANE || m_current_region == (int)FranceRegion.REGION_MARTINIQUE || m_current_region == (int)FranceRegion.REGION_MAYOTTE || m_current_region == (int)FranceRegion.REGION_REUNION)
+            if(isDomTomSelected())
             {
                 foreach (Region reg in m_listRegionTexture)
                 {
